@@ -1,0 +1,200 @@
+namespace WelneTec.Repositories.Job
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Xml.Linq;
+    using WelneTec.Interfaces;
+
+    /// <summary>
+    /// Reads one job file in the older format into an existing job; this source is read-only, so
+    /// Save always throws.
+    /// </summary>
+    public class XmlLorlaLia1RepositorySource : IJobRepositorySource
+    {
+        private string _path;
+
+        public XmlLorlaLia1RepositorySource(string path)
+        {
+            this._path = path;
+        }
+
+        #region IJobRepositorySource Members
+
+        /// <summary>
+        /// Throws if the file is missing, before the job is blanked, so a bad path leaves the job's
+        /// current data untouched.
+        /// </summary>
+        public void Load(IJob job)
+        {
+            FileInfo file = new FileInfo(this._path);
+
+            string SheetMaterial = "";
+
+            if (!file.Exists)
+                throw new Exception(Properties.Resources.FileNotFound);
+
+            // Clears the job first so the pieces below are added to an empty list and not appended
+            // to earlier data.
+            job.MakeBlankData();
+
+            XDocument xdoc = XDocument.Load(this._path);          
+
+            // Every field falls back to an empty string, and a missing required date becomes
+            // DateTime.MinValue, so a sparse file still loads.
+            var XMLJobTemp = from c in xdoc.Descendants("LorlaLiaData")
+                             select new
+                             {
+                                 ClientName = (string)c.Element("client_Name") ?? "",
+                                 ClientPhone = (string)c.Element("client_Phone") ?? "",
+                                 ClientFax = (string)c.Element("client_Fax") ?? "",
+                                 ClientCell = (string)c.Element("client_Cell") ?? "",
+                                 ClientEmail = (string)c.Element("client_Email") ?? "",
+                                 ClientAddress = (string)c.Element("client_Address") ?? "",
+                                 JobDateRequired = (DateTime?)c.Element("job_DateRequired") ?? DateTime.MinValue,
+                                 JobNotes = (string)c.Element("job_Notes") ?? "",
+                                 JobReference = (string)c.Element("job_Reference") ?? "",
+                                 SheetMat = (string)c.Element("SheetMat2") ?? "",
+                                 EdgingMatA = (string)c.Element("EdgingMat2A") ?? "",
+                                 EdgingMatB = (string)c.Element("EdgingMat2B") ?? ""
+                             };
+
+            // If several LorlaLiaData elements exist, each one overwrites the job fields, so the
+            // last one wins.
+            foreach (var XMLJobTempX in XMLJobTemp)
+                try
+                {
+
+                    job.ClientName = XMLJobTempX.ClientName ?? "";
+
+                    job.ClientPhone = XMLJobTempX.ClientPhone ?? "";
+
+                    job.ClientFax = XMLJobTempX.ClientFax ?? "";
+
+                    job.ClientCell = XMLJobTempX.ClientCell ?? "";
+
+                    job.ClientEmail = XMLJobTempX.ClientEmail ?? "";
+
+                    job.ClientAddress = XMLJobTempX.ClientAddress ?? "";
+
+                    job.JobDateRequired = XMLJobTempX.JobDateRequired;
+
+                    job.JobNotes = XMLJobTempX.JobNotes ?? "";
+
+                    job.JobReference = XMLJobTempX.JobReference ?? "";
+
+                    // The sheet material must be captured here, before the piece query runs,
+                    // because every piece takes it as its material.
+                    SheetMaterial = XMLJobTempX.SheetMat ?? "";
+
+                    string EdgingMatA = XMLJobTempX.EdgingMatA;
+
+                    string EdgingMatB = XMLJobTempX.EdgingMatB;
+
+                }
+                catch
+                {
+                    //do nothing!
+                }
+
+            // Kept so that filling the job does not leave the optimisation flagged as stale once
+            // loading ends.
+            bool isOptimizationDirty = job.IsOptimizationDirty;
+
+            // The query is deferred, so it reads SheetMaterial as it stands when the loop below
+            // enumerates it, after the header loop has set it.
+            var XMLPiecesTemp = from c in xdoc.Descendants("P") 
+                                select new
+                                 {
+                                     // Both length edges read price_ed_length and both width edges
+                                     // read price_ed_width_1, so the two sides of each pair always
+                                     // get the same value.
+                                     Name = (string)c.Element("name") ?? "",
+                                     Height = (double?)c.Element("length") ?? 0,
+                                     Width = (double?)c.Element("width") ?? 0,
+                                     CanRotate = (bool?)c.Element("cRotate") ?? true,
+                                     Quantity = (int?)c.Element("qty") ?? 0,
+                                     Holes = (int?)c.Element("holes") ?? 0,
+                                     Groove = (int?)c.Element("groove") ?? 0,
+                                     Notes = (string)c.Element("notes") ?? "",
+                                     EdgeLength1MaterialUID = (string)c.Element("price_ed_length") ?? "",
+                                     EdgeLength2MaterialUID = (string)c.Element("price_ed_length") ?? "",
+                                     EdgeWidth1MaterialUID = (string)c.Element("price_ed_width_1") ?? "",
+                                     EdgeWidth2MaterialUID = (string)c.Element("price_ed_width_1") ?? "",
+                                     EdgingLength = (string)c.Element("edging_length") ?? "",
+                                     EdgingWidth = (string)c.Element("edging_width") ?? "",
+                                     MaterialUID = SheetMaterial ?? "",
+                                     EdgeLength1MaterialNameFallBack = (string)c.Element("price_ed_length") ?? "",
+                                     EdgeLength2MaterialNameFallBack = (string)c.Element("price_ed_length") ?? "",
+                                     EdgeWidth1MaterialNameFallBack = (string)c.Element("price_ed_width_1") ?? "",
+                                     EdgeWidth2MaterialNameFallBack = (string)c.Element("price_ed_width_1") ?? "",
+                                     MaterialNameFallBack = SheetMaterial ?? ""
+                                 };
+                              
+            foreach (var XMLPieceTemp in XMLPiecesTemp)          
+            {
+                IPiece newPiece = new Piece();
+
+                newPiece.Name = XMLPieceTemp.Name ?? "";
+                
+                newPiece.Height = (double)XMLPieceTemp.Height;
+
+                newPiece.Width = (double)XMLPieceTemp.Width;
+
+                newPiece.Quantity = XMLPieceTemp.Quantity;
+
+                newPiece.MaterialUID = XMLPieceTemp.MaterialUID ?? "";
+
+                if (XMLPieceTemp.CanRotate == true)
+                    newPiece.CanRotate = CanRotateOptions.Yes;
+                else
+                    newPiece.CanRotate = CanRotateOptions.No;
+
+                newPiece.Holes = XMLPieceTemp.Holes;
+
+                newPiece.Groove = XMLPieceTemp.Groove;
+
+                newPiece.Notes = XMLPieceTemp.Notes ?? "";
+
+                // edging_length gives the number of edged long sides: "1" sets only the first
+                // edge, "2" sets both, and any other value leaves both unset.
+                if (XMLPieceTemp.EdgingLength == "1")
+                    newPiece.EdgeLength1MaterialUID = XMLPieceTemp.EdgeLength1MaterialUID ?? "";
+                else if (XMLPieceTemp.EdgingLength == "2")
+                {
+                    newPiece.EdgeLength1MaterialUID = XMLPieceTemp.EdgeLength1MaterialUID ?? "";
+                    newPiece.EdgeLength2MaterialUID = XMLPieceTemp.EdgeLength2MaterialUID ?? "";
+                }
+
+                // edging_width follows the same rule as edging_length for the two short sides.
+                if (XMLPieceTemp.EdgingWidth == "1")
+                    newPiece.EdgeWidth1MaterialUID = XMLPieceTemp.EdgeWidth1MaterialUID ?? "";
+                else if (XMLPieceTemp.EdgingWidth == "2")
+                {
+                    newPiece.EdgeWidth1MaterialUID = XMLPieceTemp.EdgeWidth1MaterialUID ?? "";
+                    newPiece.EdgeWidth2MaterialUID = XMLPieceTemp.EdgeWidth2MaterialUID ?? "";
+                }
+
+                // Name fallbacks are set whatever the edging count, so they are filled even for
+                // edges that got no material ID.
+                newPiece.EdgeLength1MaterialNameFallBack = XMLPieceTemp.EdgeLength1MaterialNameFallBack ?? "";
+                newPiece.EdgeLength2MaterialNameFallBack = XMLPieceTemp.EdgeLength2MaterialNameFallBack ?? "";
+                newPiece.EdgeWidth1MaterialNameFallBack = XMLPieceTemp.EdgeWidth1MaterialNameFallBack ?? "";
+                newPiece.EdgeWidth2MaterialNameFallBack = XMLPieceTemp.EdgeWidth2MaterialNameFallBack ?? "";
+                newPiece.MaterialNameFallBack = XMLPieceTemp.MaterialNameFallBack ?? "";
+
+                job.Pieces.Add(newPiece);
+
+            }
+            // Loading from a file must not leave the job marked as changed.
+            job.IsDirty = false;
+            job.IsOptimizationDirty = isOptimizationDirty;
+        }
+        public void Save(IJob job)
+        {
+            throw new NotSupportedException();
+        }
+
+        #endregion
+    }
+}
