@@ -1,0 +1,47 @@
+namespace LorlaLiaCommon.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    public class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        internal Resources() {
+        }
+        
+        public static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("LorlaLiaCommon.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        
+        public static global::System.Globalization.CultureInfo Culture {
+            get { return resourceCulture; }
+            set { resourceCulture = value; }
+        }
+        
+        public static string Undefined {
+            get { return ResourceManager.GetString("Undefined", resourceCulture); }
+        }
+        
+        public static string Millimeters {
+            get { return ResourceManager.GetString("Millimeters", resourceCulture); }
+        }
+        
+        public static string InchesSlashYardsPrecision {
+            get { return ResourceManager.GetString("InchesSlashYardsPrecision", resourceCulture); }
+        }
+        
+        public static string InchesSlashFeetPrecision {
+            get { return ResourceManager.GetString("InchesSlashFeetPrecision", resourceCulture); }
+        }
+    }
+}
