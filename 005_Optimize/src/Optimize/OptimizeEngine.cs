@@ -166,7 +166,9 @@ namespace Optimize {
 			_availableSheets = AvailableSheets;
 			_piecesToOptimize = PiecesToOptimize;
 			_placedPieces = PlacedPieces;
-			// New optimization
+			// New optimization; its results are read when the engine reports its end
+			_optimizer = new optimal2dx.Optimization2DX();
+			_optimizer.OnFinish += ReadOptimizationResult;
 			_optimizer.Identification = 123454321;
 			// Set blade width
 			_optimizer.BladeWidth = BladeWidth;
