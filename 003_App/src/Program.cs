@@ -1,4 +1,7 @@
 using System;
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("Tests")]
 
 namespace App
 {
@@ -11,6 +14,19 @@ namespace App
         public static int Main(string[] args)
         {
             RalviNia.Settings.LoadFromDisk();
+            try
+            {
+                if (!WelleDor.Security.GetInstance().IsLicensed())
+                {
+                    Console.Error.WriteLine("This copy is not licensed.");
+                    return 2;
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("The licence could not be checked: " + ex.GetType().Name + " " + ex.Message);
+                return 2;
+            }
             return 0;
         }
     }

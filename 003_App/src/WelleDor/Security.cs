@@ -19,14 +19,14 @@ namespace WelleDor
         public Security(string validationKey)
         {
             validator = new AssemblyBlobWriter(ProductConstants.ApplicationName, validationKey);
-            validator.ValidateLicense();
+            validator.Validate2();
         }
 
         public string MachineCode
         {
             // The raw machine code is wrapped between two pool entries. Callers, including the
             // purchase URL, get the wrapped form.
-            get { return StringPool.GetString(1) + validator.GetMachineCode() + StringPool.GetString(4); }
+            get { return StringPool.GetString(1) + validator.GetMachineFingerprintText() + StringPool.GetString(4); }
         }//MachineCode
 
         public bool IsLicensed()
@@ -73,14 +73,14 @@ namespace WelleDor
         public void RegisterLicense(string licenseCode)
         {
             validator.LicenseKey = licenseCode;
-            validator.RevalidateLicense();
+            validator.Reset();
         }
 
         public void ResetLicense()
         {
             // An empty key followed by revalidation clears the registered licence.
             validator.LicenseKey = "";
-            validator.RevalidateLicense();
+            validator.Reset();
         }
 
         public static Security GetInstance()

@@ -545,7 +545,7 @@ namespace App.Licensing {
         }
         
         private void PrepareCopyIdPanel() {
-            this.licenseDataTextBox.Text = this.license.GetLicenseText();
+            this.licenseDataTextBox.Text = this.license.LicenseText;
         }
         
         private void PrepareLicenseInfoPanel() {
@@ -561,7 +561,7 @@ namespace App.Licensing {
             // Revoked or past the exact expiry time disables continuing; only the Continue button
             // is blocked, other panels stay reachable.
             if (((this.license.IsRevoked() != false) 
-                        || (System.DateTime.Now > this.license.ExpiryDate) != false)) {
+                        || (System.DateTime.Now > this.license.LastChecked) != false)) {
                 this.expiresLabel.Text = ("Your license is no longer valid!" +
                     " You can easily renew it. Please contact Fabrikam.");
                 this.expiresLabel.ForeColor = System.Drawing.Color.Red;
@@ -585,9 +585,9 @@ namespace App.Licensing {
         private void PrepareLicenseAddedPanel() {
             this.licenseAddedTitleLabel.Text = ("Active License - Company: " 
                         + (this.userName + "."));
-            if ((IsNullOrEmpty(this.license.LicenseId) != true)) {
+            if ((IsNullOrEmpty(this.license.GetFullName()) != true)) {
                 this.thankYouLabel.Text = ("Thank you for your support! Your new license is installed and valid. License id:" +
-                    " " + this.license.LicenseId);
+                    " " + this.license.GetFullName());
                 this.thankYouLabel.Visible = true;
             }
             else {
@@ -603,7 +603,7 @@ namespace App.Licensing {
                         || ((this.license.LicenseKeyValue == string.Empty) 
                         || ((this.license.HasLimits() != true) 
                         && ((this.isTrialLicense != true) 
-                        || (this.license.HasExpiry != true)))))) {
+                        || (this.license.HasLastChecked != true)))))) {
                 this.licenseNotesPanel.Visible = false;
             }
             else {
@@ -612,19 +612,19 @@ namespace App.Licensing {
                 // are dropped first.
                 this.licenseNotesPanel.Controls.Clear();
                 if ((this.isTrialLicense != false)) {
-                    if ((this.license.HasExpiry != false)) {
+                    if ((this.license.HasLastChecked != false)) {
                         // Subtracting dates, not times, counts whole calendar days; an expiry of
                         // tomorrow gives 1 whatever the clock time. Past expiries clamp to 0 so
                         // the row never shows a negative count.
-                        System.TimeSpan remaining = (this.license.ExpiryDate.Date - System.DateTime.Now.Date);
+                        System.TimeSpan remaining = (this.license.LastChecked.Date - System.DateTime.Now.Date);
                         int daysLeft = remaining.Days;
                         if ((daysLeft < 0)) {
                             daysLeft = 0;
                         }
-                        string expiryText = string.Format("License expires: {0} ({1} days)", this.license.ExpiryDate.ToString("yyyy-MM-dd"), daysLeft);
+                        string expiryText = string.Format("License expires: {0} ({1} days)", this.license.LastChecked.ToString("yyyy-MM-dd"), daysLeft);
                         // The bar's maximum is the full licence span in days, so issue 2020-01-01
                         // to expiry 2020-01-31 with 10 days left fills 10 of 30.
-                        ProgressRow expiryRow = new ProgressRow(expiryText, daysLeft, (this.license.ExpiryDate.Date - this.license.IssueDate.Date).Days);
+                        ProgressRow expiryRow = new ProgressRow(expiryText, daysLeft, (this.license.LastChecked.Date - this.license.Expiry.Date).Days);
                         this.licenseNotesPanel.Controls.Add(expiryRow);
                         // Rows are docked Top after being added, so each later row is placed above
                         // the earlier ones; the order of these blocks sets the visual order in
@@ -774,7 +774,7 @@ namespace App.Licensing {
                             // released before the swap, so this.license always points at a usable
                             // object.
                             if ((newLicense.Status == LicenseStatus.Valid)) {
-                                this.license.Release();
+                                this.license.Dispose3();
                                 this.license = newLicense;
                             }
                             if ((newLicense.Status != LicenseStatus.Valid)) {

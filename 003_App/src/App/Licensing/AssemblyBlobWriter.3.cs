@@ -34,7 +34,7 @@ namespace App.Licensing {
 				object hostEvidences = hostEvidencesProperty.GetValue(evidence, null);
 				string temp = hostEvidences.ToString();
 				foreach (string s in ProductCode.Split('#')) {
-					string url = HttpHelper.WildcardToRegex(s + StringPool.GetString(1706));
+					string url = HttpHelper.WildcardToRegexPattern(s + StringPool.GetString(1706));
 					Regex regex = new Regex(url);
 					if (regex.IsMatch(temp)) {
 						return true;
@@ -149,7 +149,7 @@ namespace App.Licensing {
 			}
 
 			if ((Edition & AssemblyMatchFlags.PublicKeyToken) != 0) {
-				if (!HttpHelper.BytesEqual(assemblyName.GetPublicKeyToken(), 0, ProviderAssemblyName.GetPublicKeyToken(), 0, 8)) {
+				if (!HttpHelper.ArraySegmentEquals(assemblyName.GetPublicKeyToken(), 0, ProviderAssemblyName.GetPublicKeyToken(), 0, 8)) {
 					return false;
 				}
 			}
@@ -283,7 +283,7 @@ namespace App.Licensing {
 
 		internal void RefreshStatus() {
 			if (Origin == LicenseStatus.Unchecked) {
-				LicenseStatus status = EvaluateStatus();
+				LicenseStatus status = Validate2();
 			}
 		}
 
@@ -327,7 +327,7 @@ namespace App.Licensing {
 				string[] leftRightValues;
 				leftRightValues = new string[3];
 				leftRightValues[0] = EncodeValue(LicenseKeyValue);
-				leftRightValues[1] = Convert.ToBase64String(GetMachineKey());
+				leftRightValues[1] = Convert.ToBase64String(GetMachineFingerprint());
 				leftRightValues[2] = lastError;
 				string response = SendPost(StringPool.GetString(2130), notifyArgs, leftRightValues);
 				if (! HttpHelper.IsNullOrEmpty(response)) {
@@ -363,7 +363,7 @@ namespace App.Licensing {
 				string[] leftRightValues;
 				leftRightValues = new string[3];
 				leftRightValues[0] = EncodeValue(LicenseKeyValue);
-				leftRightValues[1] = Convert.ToBase64String(GetMachineKey());
+				leftRightValues[1] = Convert.ToBase64String(GetMachineFingerprint());
 				leftRightValues[2] = lastError;
 				string response = SendPost(StringPool.GetString(2147), notifyArgs, leftRightValues);
 				if (! HttpHelper.IsNullOrEmpty(response)) {
@@ -392,7 +392,7 @@ namespace App.Licensing {
 				string[] leftRightValues;
 				leftRightValues = new string[3];
 				leftRightValues[0] = EncodeValue(LicenseKeyValue);
-				leftRightValues[1] = Convert.ToBase64String(GetMachineKey());
+				leftRightValues[1] = Convert.ToBase64String(GetMachineFingerprint());
 				leftRightValues[2] = lastError;
 				string response = SendPost(StringPool.GetString(2210), notifyArgs, leftRightValues);
 				if (! HttpHelper.IsNullOrEmpty(response)) {
@@ -427,7 +427,7 @@ namespace App.Licensing {
 				string[] leftRightValues;
 				leftRightValues = new string[3];
 				leftRightValues[0] = EncodeValue(LicenseKeyValue);
-				leftRightValues[1] = Convert.ToBase64String(GetMachineKey());
+				leftRightValues[1] = Convert.ToBase64String(GetMachineFingerprint());
 				leftRightValues[2] = lastError;
 				string response = SendPost(StringPool.GetString(2241), notifyArgs, leftRightValues);
 			}
@@ -455,7 +455,7 @@ namespace App.Licensing {
 				string[] leftRightValues;
 				leftRightValues = new string[4];
 				leftRightValues[0] = EncodeValue(key);
-				leftRightValues[1] = Convert.ToBase64String(GetMachineKey());
+				leftRightValues[1] = Convert.ToBase64String(GetMachineFingerprint());
 				leftRightValues[2] = EncodeValue(productName);
 				leftRightValues[3] = lastError;
 				string result = SendPost(StringPool.GetString(2292), notifyArgs, leftRightValues);

@@ -21,14 +21,14 @@ namespace App.Licensing
             if (NotesValue == null || NotesValue.Length == 0)
                 throw new InvalidOperationException(StringPool.GetString(2321));
 
-            string url = HttpHelper.c9d2c4ae0a7759c275ff46b393f6ab3e7(NotesValue, relativeUrl);
+            string url = HttpHelper.JoinWithSeparator(NotesValue, relativeUrl);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 
             ConfigureRequest(request);
             request.Method = StringPool.GetString(2457);
             request.ContentType = StringPool.GetString(2466);
 
-            string body = HttpHelper.ccba703184e15653e29f1d19999d4a842(names, values);
+            string body = HttpHelper.FormatPairs(names, values);
             // The body is encoded as ASCII, so the form helper must already escape any non-ASCII
             // characters. ContentLength must equal the byte count, not the character count.
             byte[] bodyBytes = System.Text.Encoding.ASCII.GetBytes(body);
@@ -143,10 +143,10 @@ namespace App.Licensing
                     Byte[] flagBytes = BitConverter.GetBytes((Int32)Flags);
                     flagBytes.CopyTo(blob, 0);
 
-                    if (HashHelper.c3a122a7161eac0d5cca435dbbdba6cca(LicenseBlob) == 64)
-                        return HashHelper.c656f80c32fd42dc572e919c896905910(blob, PublicKey);
+                    if (HashHelper.ReadSizeField(LicenseBlob) == 64)
+                        return HashHelper.ConcatToSafeString(blob, PublicKey);
                     else
-                        return HashHelper.c349849322e4b1a41ac8897395335de6f(blob, PublicKey);
+                        return HashHelper.ConcatToBase64(blob, PublicKey);
                 }
             }
             catch
@@ -190,7 +190,7 @@ namespace App.Licensing
                 // A key is computed only once. Later calls reuse the stored PublicKey, so changing
                 // fields afterwards does not refresh it.
                 if (PublicKey == null)
-                    PublicKey = HashHelper.c7cb5f9e6acd9ade90c1c2dcd8dee85f1(LicenseBlob, GetNameBlob());
+                    PublicKey = HashHelper.DeriveKey(LicenseBlob, GetNameBlob());
 
                 // This restores the saved flags and forces the c36f… flag back on, so the second
                 // pass writes the key section.
@@ -293,7 +293,7 @@ namespace App.Licensing
                 Edition = AssemblyMatchFlags.ce055ce85c231581864859d19ce3fbbb2;
                 if (ProviderAssemblyName != null)
                 {
-                    if (!HttpHelper.caef0493f83d13c081057045770a86057(ProviderAssemblyName.Name))
+                    if (!HttpHelper.IsNullOrEmpty(ProviderAssemblyName.Name))
                         Edition |= AssemblyMatchFlags.c1e2d053405e95a0892a9bf1fdfeabe15;
                     // A version component is written only when it lies between 0 and
                     // Int32.MaxValue - 1. Components that System.Version leaves undefined are -1,
@@ -319,7 +319,7 @@ namespace App.Licensing
                             Edition |= AssemblyMatchFlags.cb594b27c7456d4b0c5022b469ab661bb;
                     }
 
-                    if (!HttpHelper.caef0493f83d13c081057045770a86057(ProviderAssemblyName.GetPublicKeyToken()))
+                    if (!HttpHelper.IsNullOrEmpty(ProviderAssemblyName.GetPublicKeyToken()))
                         Edition |= AssemblyMatchFlags.cc264312979d960a8306d0f86771e29d1;
                 }
 

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using PromptMode = App.Licensing.EntryMode;
 
 namespace App.Licensing
 {

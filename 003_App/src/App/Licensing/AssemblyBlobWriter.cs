@@ -32,7 +32,7 @@ namespace App.Licensing
             Checksum = null;
             Owner = string.Empty;
             Origin = LicenseStatus.Unknown;
-            Status2 = global::LicenseStatus.NotChecked;
+            Status2 = SettingState.NotChecked;
 
             // 32767 is the largest short and acts as the "unlimited" marker for these limits. Any
             // smaller value sets the matching limit flag when assigned through its property.
@@ -60,7 +60,7 @@ namespace App.Licensing
         internal string NotesValue;
         internal byte[] LicenseBlob;
         internal AssemblyFlags Flags;
-        internal global::LicenseStatus Status2;
+        internal SettingState Status2;
         internal short UserCountValue;
         internal short MaxUsersValue;
         internal short MinVersionValue;
@@ -154,7 +154,7 @@ namespace App.Licensing
                 // reset internal data
                 LoadedSource = null;
                 Origin = LicenseStatus.Unknown;
-                Status2 = global::LicenseStatus.NotChecked;
+                Status2 = SettingState.NotChecked;
                 cachedRecord = null;
                 cachedInfo = null;
 
@@ -171,7 +171,7 @@ namespace App.Licensing
             // reset internal data
             LoadedSource = null;
             Origin = LicenseStatus.Unknown;
-            Status2 = global::LicenseStatus.NotChecked;
+            Status2 = SettingState.NotChecked;
             cachedRecord = null;
             cachedInfo = null;
 
@@ -202,20 +202,20 @@ namespace App.Licensing
         /// </summary>
         internal bool Validate()
         {
-            if (Status2 == global::LicenseStatus.NotChecked)
+            if (Status2 == SettingState.NotChecked)
             {
                 try
                 {
-                    Status2 = CheckLicense() ? global::LicenseStatus.Valid : global::LicenseStatus.Invalid;
+                    Status2 = CheckActivation() ? SettingState.Valid : SettingState.Invalid;
                 }
                 catch (Exception ex)
                 {
-                    Status2 = global::LicenseStatus.Invalid;
+                    Status2 = SettingState.Invalid;
                     Errors2[LicenseStatus.Error] = ex;
                 }
             }
 
-            return Status2 == global::LicenseStatus.Valid;
+            return Status2 == SettingState.Valid;
         }
 
         public short UserCount
