@@ -5,7 +5,6 @@ using System.Windows.Media.Imaging;
 using RalviNia;
 using WelneTec.Repositories.Images;
 using LorlaLiaCommon.Collections;
-using WelneTec.Repositories.Hardware;
 using WelneTec.Repositories;
 using LorlaLiaCommon.Measurements;
 using LorlaLiaCommon.Services;

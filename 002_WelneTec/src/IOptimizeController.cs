@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using WelneTec.Interfaces;
 using Optimize;
-using Optimize.Common;
 
 namespace WelneTec
 {

@@ -6,9 +6,7 @@ using System.Collections.ObjectModel;
 using WelneTec.Interfaces;
 using Optimize;
 using RalviNia;
-using Optimize.WpfObjects;
 using System.Collections.Specialized;
-using Optimize.WpfObjects.Controls.Displayer;
 using System.Windows;
 
 

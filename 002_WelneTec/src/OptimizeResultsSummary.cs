@@ -108,7 +108,7 @@ namespace WelneTec
                                     break;
                                 }
                             break;
-                        case SheetPricingMethod.PerSheet:
+                        case SheetPricingMethod.PerFullSheet:
                         // Any pricing method other than per square metre is priced per full sheet.
                         default:
                             summaryItem.PricePerUnit = currentSheetMaterial.PricePerFullSheet;

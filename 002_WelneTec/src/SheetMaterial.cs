@@ -6,8 +6,6 @@ using LorlaLia.Enums;
 using System.Windows.Media.Imaging;
 using System.IO;
 using System.ComponentModel;
-using WelneTec.Media;
-using LorlaLia.Utilities;
 using LorlaLiaCommon.Services;
 using LorlaLiaCommon.Measurements;
 using RalviNia;

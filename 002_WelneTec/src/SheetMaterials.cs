@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using WelneTec.Interfaces;
 using WelneTec.Repositories.Materials;
-using WelneTec.Repositories.Interfaces.Materials;
 using LorlaLiaCommon.Collections;
 using Catalog;
 

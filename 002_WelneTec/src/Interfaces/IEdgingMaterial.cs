@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 
 using LorlaLia.Enums;
-using WelneTec.Common;
 
 
 namespace WelneTec.Interfaces

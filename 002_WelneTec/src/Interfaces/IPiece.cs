@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using WelneTec.Common;
 
 using LorlaLia.Enums;
-using LorlaLia.Globals;
 
 namespace WelneTec.Interfaces
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq;
 
 using LorlaLia.Enums;
-using LorlaLia.Globals;
 
 
 namespace WelneTec.Interfaces

@@ -712,5 +712,14 @@ namespace WelneTec.Properties {
                 return ResourceManager.GetString("Yes", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to LorlaLia32\AutoCompleteItems.xml.
+        /// </summary>
+        public static string AutoCompleteFileName {
+            get {
+                return ResourceManager.GetString("AutoCompleteFileName", resourceCulture);
+            }
+        }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using WelneTec.Interfaces;
-using WelneTec.Export.Materials.CsvSchemas;
 using LorlaLiaCommon.Measurements;
 using RalviNia;
 

@@ -74,6 +74,7 @@ namespace WelneTec.Import.Job
                     IEdgingMaterial edgeWidth2 = EdgingMaterials.Current.GetMaterialByName(parser[10], ref MissingEdgingMaterials);
 
                     Piece piece = new Piece();
+                    piece.UID = Piece.NewUID();
 
                     piece.Name = parser[0];
                     piece.Height = UnitMeasure.AutoParse(parser[1]);

@@ -60,7 +60,6 @@ namespace WelneTec.Import.Materials
                     IEdgingMaterial item = new EdgingMaterial {
                         Name = parser[0],
                         ShortName = parser[1],
-                        SupplierWebsite = parser[2],
                         ImportCode = parser[3],
                         Width = UnitMeasure.AutoParse(parser[4]),
                         RollLength = UnitMeasure.AutoParse(parser[5]),

@@ -1,5 +1,4 @@
 using WelneTec.Interfaces;
-using WelneTec.Import.Interfaces.Materials;
 
 namespace WelneTec.Import.Materials
 {

@@ -134,6 +134,7 @@ namespace WelneTec.Repositories.Job
             foreach (var XMLPieceTemp in XMLPiecesTemp)          
             {
                 IPiece newPiece = new Piece();
+                newPiece.UID = Piece.NewUID();
 
                 newPiece.Name = XMLPieceTemp.Name ?? "";
                 
