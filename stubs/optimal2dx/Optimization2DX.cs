@@ -96,11 +96,16 @@ namespace optimal2dx
                 orders.Add(all.OrderBy(d => random.Next()).ToList());
 
             List<Sheet> best = null;
+            IComparable bestScore = null;
             foreach (var order in orders)
             {
                 var layout = Lay(order, maxStages);
-                if (best == null || ((IComparable)Score(layout)).CompareTo(Score(best)) < 0)
+                IComparable score = Score(layout);
+                if (best == null || score.CompareTo(bestScore) < 0)
+                {
                     best = layout;
+                    bestScore = score;
+                }
                 OnProgress?.Invoke();
             }
             result = best;
