@@ -69,6 +69,7 @@ namespace Tests
             var layout = Assert.Single(optimizer.OptimizedUniqueLayouts);
             Assert.Equal(2, layout.Occurances);
             Assert.Equal(3.0, optimizer.CutLength, 9);
+            Assert.Equal(34m, optimizer.GetTotalPriceOfCutting(10, 2));
             Assert.Equal(1.0, optimizer.UtilizationUsed, 9);
             Assert.Equal(new[] { "A", "A", "A", "A" }, layout.Pieces.Select(p => p.SymbolAlphabetic));
             Assert.Equal(4, Assert.Single(layout.UniqueDimensionPieces).Quantity);

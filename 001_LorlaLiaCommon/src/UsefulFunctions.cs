@@ -185,8 +185,8 @@ namespace LorlaLiaCommon
         public static int EnsureNumberIsInRange(int number, int rangeStart, int rangeEnd)
         {
             int Result = -1;
-            // A number below zero gives 0, and one above rangeEnd gives rangeEnd.
-            if ((number <= rangeEnd) && (number >= 0))
+            // A number below rangeStart gives rangeStart, and one above rangeEnd gives rangeEnd.
+            if ((number <= rangeEnd) && (number >= rangeStart))
             {
                 Result = number;
             }
@@ -196,9 +196,9 @@ namespace LorlaLiaCommon
                 {
                     Result = rangeEnd;
                 }
-                else if (number < 0)
+                else if (number < rangeStart)
                 {
-                    Result = 0;
+                    Result = rangeStart;
                 }
             }
             return Result;

@@ -366,7 +366,7 @@ namespace WelneTec
                         value / (decimal)this.RollLength;
                     price = price * 1000000;
                     
-                    if(this.PricePerFullRoll != price)
+                    if(this.PricePerMillimeter != price)
                         PricePerMillimeter = price;
                 }
             }

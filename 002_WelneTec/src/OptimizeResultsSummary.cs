@@ -76,9 +76,9 @@ namespace WelneTec
                                     // The price is marked up by the wastage percentage. For
                                     // example, a price of 10.00 with 15 percent wastage gives
                                     // 10.00 + 0.15 * 10.00 = 11.50 per unit.
-                                    summaryItem.PricePerUnit = currentSheetMaterial.PricePerSquareFoot +
+                                    summaryItem.PricePerUnit = currentSheetMaterial.PricePerSquareYard +
                                                                ((decimal) currentSheetMaterial.WasteagePercent/100.0m) *
-                                                               currentSheetMaterial.PricePerSquareFoot;
+                                                               currentSheetMaterial.PricePerSquareYard;
                                     summaryItem.NumberUnits =
                                       Convert.ToDecimal(Math.Round(MeasurementConverter.Instance.SquareMeterToSquareYard(item.Value.AreaUsed), 4));
 
@@ -167,7 +167,7 @@ namespace WelneTec
                                 summaryItem.UnitDescriptions = Resources.PerYard;
                                 break;
                             case UnitTypes.FeetDecimal:
-                                summaryItem.PricePerUnit = currentSheetMaterial.CuttingChargePerYardAmount;
+                                summaryItem.PricePerUnit = currentSheetMaterial.CuttingChargePerFootAmount;
                                 summaryItem.NumberUnits =
                                   Convert.ToDecimal(Math.Round(MeasurementConverter.Instance.MillimeterToFoot(MeasurementConverter.Instance.MeterToMillimeter(item.Value.CutLength)), 4));
                                 summaryItem.BaseMeasureNumberUnits = Math.Round((decimal) MeasurementConverter.Instance.MeterToMillimeter(item.Value.CutLength), 4);

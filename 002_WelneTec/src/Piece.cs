@@ -1012,9 +1012,9 @@ namespace WelneTec
                         return false;
                     }
                 }
-                // This check covers the case where the width already takes the width slot or the
-                // length slot, and the height is still shorter than MinPieceLength.
-                if (((Width >= minWidth) && (Height < minLength)) || ((Width < minWidth) && (Width >= minLength) && (Height < minLength)))
+                // The width takes the width slot and the height is shorter than MinPieceLength, or
+                // the width takes the length slot and the height is shorter than MinPieceWidth.
+                if (((Width >= minWidth) && (Height < minLength)) || ((Width < minWidth) && (Width >= minLength) && (Height < minWidth)))
                 {
                     ErrorMessage = Resources.PieceToSmall;
                     return false;

@@ -276,12 +276,10 @@ namespace Optimize
         /// </summary>
         public decimal GetTotalPriceOfCutting(decimal PricePerMeterOfCutting, decimal PricePerSheetOfCutting)
         {
-            // CutLength is already scaled by 0.001 and is scaled again here; a total of 5000 at 10
-            // per meter gives 5 x 10 x 0.001 = 0.05, plus the per-sheet price times the sheet
-            // count.
+            // CutLength is already in metres: the metres times the price per metre, plus the
+            // per-sheet price times the sheet count.
             decimal cost = Convert.ToDecimal(this.CutLength);
             cost = cost * PricePerMeterOfCutting;
-            cost = cost * Convert.ToDecimal(0.001);
             cost = cost + (this.OptimizedSheets.Count * PricePerSheetOfCutting);
             return cost;
         }

@@ -70,8 +70,8 @@ namespace WelneTec.Export.Materials
                 // SupplierWebsite appears twice in the header, matching the second copy written in
                 // each row.
                 sb.Append(string.Format("{0}{1}{0}{2}", q, Properties.Resources.SupplierWebsite, _delimiterChar));
-                sb.Append(string.Format("{0}{1}{0}{2}", q, Properties.Resources.PriceMethod + "(" + Properties.Resources.PerFullSheet + "=0,"
-                    + Properties.Resources.Per + "=1)", _delimiterChar));
+                sb.Append(string.Format("{0}{1}{0}{2}", q, Properties.Resources.PriceMethod + "(" + Properties.Resources.PerFullSheet + "=1,"
+                    + Properties.Resources.Per + "=0)", _delimiterChar));
 
                 // ReportTags is the last column, but the header still appends a trailing
                 // delimiter, while the data rows do not.

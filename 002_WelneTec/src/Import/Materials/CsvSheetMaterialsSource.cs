@@ -89,9 +89,7 @@ namespace WelneTec.Import.Materials
                         material.SupplierWebsite = System.Convert.ToString(csv[11]);
                         material.PriceMethod = (LorlaLia.Enums.SheetPricingMethod)System.Convert.ToInt32(csv[12]);
 
-                        // The report tags column is read only when the file has 14 columns; with
-                        // 15 it is left unset.
-                        if (fieldCount == 14)
+                        if (fieldCount >= 14)
                         {
                             material.ReportTags = csv[13];
                         }
