@@ -100,10 +100,7 @@ namespace WelneTec.Import.Job
                     piece.Note3 = Convert.ToString(parser[14]);
                     piece.Note4 = Convert.ToString(parser[15]);
                     piece.Group = Convert.ToString(parser[16]);
-                    if(numOfFields >= 18)
-                    {
-                        piece.ReportTags = parser[17];
-                    }                    
+                    piece.ReportTags = parser[17];
 
                     pieces.Add(piece);
                     rowNum++;

@@ -89,10 +89,7 @@ namespace WelneTec.Import.Materials
                         material.SupplierWebsite = System.Convert.ToString(csv[11]);
                         material.PriceMethod = (LorlaLia.Enums.SheetPricingMethod)System.Convert.ToInt32(csv[12]);
 
-                        if (fieldCount >= 14)
-                        {
-                            material.ReportTags = csv[13];
-                        }
+                        material.ReportTags = csv[13];
 
                         results.Add(material);
 
