@@ -115,6 +115,7 @@ namespace Tests
             Assert.Equal(2.31, MathCommon.Instance.RoundUp(2.301, 2), 10);
             Assert.Equal(2.5m, UsefulFunctions.StringCurrencyToDecimal(System.Globalization.CultureInfo.CurrentCulture.NumberFormat.CurrencySymbol + "2.50"));
             Assert.True(UsefulFunctions.IsEmailAddress("jan_smit@firma.co.za"));
+            Assert.True(UsefulFunctions.IsEmailAddress("Jan.Smit@Firma.co.za"));
             Assert.False(UsefulFunctions.IsEmailAddress("not an address"));
             Assert.Equal(10, UsefulFunctions.EnsureNumberIsInRange(5, 10, 20));
         }

@@ -208,7 +208,7 @@ namespace LorlaLiaCommon
         {
             if (Text != null)
             {
-                return Regex.IsMatch(Text, @"^[a-z][a-z|0-9|]*([_][a-z|0-9]+)*([.][a-z|0-9]([_])?)*@[a-z][a-z|0-9|]*\.([a-z][a-z|0-9]*(\.[a-z][a-z|0-9]*)?)$");
+                return Regex.IsMatch(Text, @"^[a-z][a-z|0-9|]*([_][a-z|0-9]+)*([.][a-z|0-9]+([_])?)*@[a-z][a-z|0-9|]*\.([a-z][a-z|0-9]*(\.[a-z][a-z|0-9]*)?)$", RegexOptions.IgnoreCase);
             }
             return false;
         }

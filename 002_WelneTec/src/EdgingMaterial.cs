@@ -186,9 +186,10 @@ namespace WelneTec
             {
                 _rollLength = value;
                 OnPropertyChanged("RollLength");
-                // Full-roll price and the dimensions text both depend on roll length, so their
-                // bindings are refreshed too.
+                // Full-roll price, its pricing text and the dimensions text all depend on roll
+                // length, so their bindings are refreshed too.
                 OnPropertyChanged("PricePerFullRoll");
+                OnPropertyChanged("PricingDescription");
                 OnPropertyChanged("Dimensions");
             }
         }

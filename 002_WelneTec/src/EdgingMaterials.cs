@@ -82,12 +82,12 @@ namespace WelneTec
             if(UID == EdgingMaterial.NoneMaterial.UID || MaterialNameFallBack.ToLower() == EdgingMaterial.NoneMaterial.Name.ToLower())
                 EM = EdgingMaterial.NoneMaterial;
             else if (GetMaterialByUID(UID) != EdgingMaterial.BlankMaterial)
-                EM = EdgingMaterials.Current[UID];
+                EM = this[UID];
             else
             {
-                string id = EdgingMaterials.Current.GetUIDByMaterialName(MaterialNameFallBack);
+                string id = this.GetUIDByMaterialName(MaterialNameFallBack);
                 if (id != "")
-                    EM = EdgingMaterials.Current[id];
+                    EM = this[id];
                 else
                 {
                     if (!MissingEdgingMaterials.TryGetValue(MaterialNameFallBack.ToLower(), out string newid))

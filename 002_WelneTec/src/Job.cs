@@ -608,6 +608,9 @@ namespace WelneTec
         /// </summary>
         public void MakeBlankData()
         {
+            // Clear raises a Reset without the old pieces, so they are unhooked here first.
+            foreach (IPiece piece in this.m_pieces)
+                piece.PropertyChanged -= new PropertyChangedEventHandler(piece_PropertyChanged);
             this.m_pieces.Clear();
 
             this.ClientPhone = RalviNia.Settings.StartupClientPhone;
@@ -736,8 +739,9 @@ namespace WelneTec
                     break;
 
                 // A Reset such as Clear gives no OldItems, so the pieces that were cleared can't
-                // be unhooked here. Only the pieces still in the list get re-hooked, and removing
-                // first stops one piece from getting two handlers.
+                // be unhooked here (MakeBlankData unhooks them before its Clear). Only the pieces
+                // still in the list get re-hooked, and removing first stops one piece from getting
+                // two handlers.
                 case NotifyCollectionChangedAction.Reset:
                     foreach (IPiece piece in this.Pieces)
                     {

@@ -131,8 +131,8 @@ namespace WelneTec
             }
 
             // The unused share is a plain average over materials, not weighted by sheet area. For
-            // example, 0.2 and 0.4 give 0.3. With no optimizers this is 0/0, which yields NaN.
-            return (runningTotalUtilization/ (double) _optimizers.Count);
+            // example, 0.2 and 0.4 give 0.3. With no optimizers it stays 0, as ResetTotals left it.
+            return _optimizers.Count == 0 ? 0 : (runningTotalUtilization/ (double) _optimizers.Count);
         }
 
         /// <summary>

@@ -513,6 +513,9 @@ namespace WelneTec
                 {
                     _canRotate = value;
                     OnPropertyChanged("CanRotate");
+                    // Which sheet side the piece may take depends on rotation, so validity is
+                    // rechecked.
+                    Validate();
                 }
             }
         }
@@ -558,7 +561,8 @@ namespace WelneTec
 
                     // The fallback name is copied from the resolved material at the moment the UID
                     // changes, so the stored name always follows the last UID set. Only the width
-                    // sizes depend on the length edges, so only those are announced.
+                    // sizes depend on the length edges, so only those are announced. The adjusted
+                    // size takes part in the fit checks, so validity is rechecked.
                     EdgeLength1MaterialNameFallBack = EdgeLength1Material.Name;
                     OnPropertyChanged("EdgingDisplay");
                     OnPropertyChanged(StringTable.GetString(840));
@@ -569,6 +573,7 @@ namespace WelneTec
 
                     OnPropertyChanged("OuterPieceWidth");
                     OnPropertyChanged("OuterPieceWidthDisplay");
+                    Validate();
                 }
             }
         }
@@ -593,6 +598,7 @@ namespace WelneTec
 
                     OnPropertyChanged("OuterPieceWidth");
                     OnPropertyChanged("OuterPieceWidthDisplay");
+                    Validate();
                 }
             }
         }
@@ -618,6 +624,7 @@ namespace WelneTec
 
                     OnPropertyChanged("OuterPieceHeight");
                     OnPropertyChanged("OuterPieceHeightDisplay");
+                    Validate();
                 }
             }
         }
@@ -642,6 +649,7 @@ namespace WelneTec
 
                     OnPropertyChanged("OuterPieceHeight");
                     OnPropertyChanged("OuterPieceHeightDisplay");
+                    Validate();
                 }
             }
         }

@@ -219,14 +219,14 @@ namespace WelneTec
 
         bool _CuttingChargePerUnitLengthApply;
         [MappableProperty]
-        public bool CuttingChargePerUnitLengthApply { get { return _CuttingChargePerUnitLengthApply; } set { if (_CuttingChargePerUnitLengthApply != value) { _CuttingChargePerUnitLengthApply = value; OnPropertyChanged("Tax1And2And3Chargesds"); } } }
+        public bool CuttingChargePerUnitLengthApply { get { return _CuttingChargePerUnitLengthApply; } set { if (_CuttingChargePerUnitLengthApply != value) { _CuttingChargePerUnitLengthApply = value; OnPropertyChanged("CuttingChargePerUnitLengthApply"); } } }
 
         bool _Tax1Apply;
         [MappableProperty]
         public bool Tax1Apply
         {
             get { return _Tax1Apply; }
-            set { if (_Tax1Apply != value) { _Tax1Apply = value; OnPropertyChanged("Tax1AndTax2"); } }
+            set { if (_Tax1Apply != value) { _Tax1Apply = value; OnPropertyChanged("Tax1Apply"); } }
         }
 
         bool _Tax2Apply;
@@ -234,7 +234,7 @@ namespace WelneTec
         public bool Tax2Apply
         {
             get { return _Tax2Apply; }
-            set { if (_Tax2Apply != value) { _Tax2Apply = value; OnPropertyChanged("Tax1Apply2"); } }
+            set { if (_Tax2Apply != value) { _Tax2Apply = value; OnPropertyChanged("Tax2Apply"); } }
         }
 
         bool _CuttingChargePerSheetApply;
@@ -242,7 +242,7 @@ namespace WelneTec
         public bool CuttingChargePerSheetApply
         {
             get { return _CuttingChargePerSheetApply; }
-            set { if (_CuttingChargePerSheetApply != value) { _CuttingChargePerSheetApply = value; OnPropertyChanged("BulkChargesApply"); } }
+            set { if (_CuttingChargePerSheetApply != value) { _CuttingChargePerSheetApply = value; OnPropertyChanged("CuttingChargePerSheetApply"); } }
         }
 
         Decimal _CuttingChargePerSheetAmount;
@@ -250,7 +250,7 @@ namespace WelneTec
         public Decimal CuttingChargePerSheetAmount
         {
             get { return _CuttingChargePerSheetAmount; }
-            set { if (_CuttingChargePerSheetAmount != value) { _CuttingChargePerSheetAmount = value; OnPropertyChanged("BulkChargeAmount"); } }
+            set { if (_CuttingChargePerSheetAmount != value) { _CuttingChargePerSheetAmount = value; OnPropertyChanged("CuttingChargePerSheetAmount"); } }
         }
 
         string _SupplierWebsite;

@@ -133,13 +133,13 @@ namespace WelneTec
             {
                 // This relies on BlankMaterial being one shared instance, compared by reference.
                 if (this.GetMaterialByUID(UID) != SheetMaterial.BlankMaterial)
-                    return SheetMaterials.Current[UID];
+                    return this[UID];
                 else
                 {
                     //try and look material by name
-                    var sM = SheetMaterials.Current.GetUIDByMaterialName(MaterialNameFallBack);
+                    var sM = this.GetUIDByMaterialName(MaterialNameFallBack);
                     if (sM != "")
-                        return SheetMaterials.Current[sM];
+                        return this[sM];
                     else
                     {
                         string val;

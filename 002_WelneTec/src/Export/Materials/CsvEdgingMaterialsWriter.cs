@@ -34,72 +34,77 @@ namespace WelneTec.Export.Materials
             var fs = new FileStream(_Path, FileMode.Create, FileAccess.Write);
             var tw = new StreamWriter(fs);
 
-            // With quoting off, this is an empty string, so the same format calls write unquoted
-            // fields and EscapeQuotes returns its input unchanged.
-            var quoteString = _QuoteFields ? _QuoteChar.ToString() : "";
-
-            // Header
-            if (_AddHeader)
+            try
             {
-                var header = new StringBuilder();
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Name, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.ShortName, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.SupplierWebsite, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.ImportCode, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Width, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.RollLength, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Thickness, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Price, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.TaxApply1, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.TaxApply2, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.SupplierWebsite, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.PriceMethod + " (" + Resources.PerFullRoll + " - " + Resources.Per + ")", _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.DisplayThickness, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.MachiningChargeApply, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.MachiningChargePrice, _DelimiterChar));
-                header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.ReportTags, _DelimiterChar));
+                // With quoting off, this is an empty string, so the same format calls write unquoted
+                // fields and EscapeQuotes returns its input unchanged.
+                var quoteString = _QuoteFields ? _QuoteChar.ToString() : "";
+
+                // Header
+                if (_AddHeader)
+                {
+                    var header = new StringBuilder();
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Name, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.ShortName, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.SupplierWebsite, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.ImportCode, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Width, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.RollLength, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Thickness, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.Price, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.TaxApply1, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.TaxApply2, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.SupplierWebsite, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.PriceMethod + " (" + Resources.PerFullRoll + " - " + Resources.Per + ")", _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.DisplayThickness, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.MachiningChargeApply, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.MachiningChargePrice, _DelimiterChar));
+                    header.Append(string.Format("{0}{1}{0}{2}", quoteString, Resources.ReportTags, _DelimiterChar));
                 
-                tw.WriteLine(header.ToString());
-            }
+                    tw.WriteLine(header.ToString());
+                }
 
-            // Data
-            foreach (var material in materials)
+                // Data
+                foreach (var material in materials)
+                {
+                    var data = new StringBuilder();
+
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(material.Name, quoteString), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(material.ShortName, quoteString), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(material.SupplierWebsite, quoteString), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(material.ImportCode, quoteString), _DelimiterChar));
+                    // Text fields are escaped, and measurements are turned into text by UnitMeasure
+                    // before escaping, because the formatted text may contain the quote character.
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(UnitMeasure.ConvertBaseMeasureToString(material.Width), quoteString), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(UnitMeasure.ConvertBaseMeasureToString(material.RollLength), quoteString), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(UnitMeasure.ConvertBaseMeasureToString(material.Thickness), quoteString), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.PricePerMillimeter, _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.Tax1Apply, _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.Tax2Apply, _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(material.SupplierWebsite, quoteString), _DelimiterChar));
+                    // The price method is written as its integer value, not its name, so a reader must
+                    // map the number back to the enum.
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, Convert.ToInt32(material.PriceMethod), _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.ThicknessDisplay, _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.MachiningChargeApply, _DelimiterChar));
+                    data.Append(string.Format("{0}{1}{0}{2}", quoteString, Convert.ToDecimal(material.MachiningChargePerMillimeter), _DelimiterChar));
+                    // The last field has no delimiter after it, so each data line ends right after
+                    // ReportTags.
+                    data.Append(string.Format("{0}{1}{0}", quoteString, EscapeQuotes(material.ReportTags, quoteString)));
+
+                    // WriteLine ends each row with the platform line terminator, which is CRLF on
+                    // Windows.
+                    tw.WriteLine(data.ToString());
+                }
+            }
+            finally
             {
-                var data = new StringBuilder();
+                tw.Close();
+                fs.Close();
 
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.Name, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.ShortName, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.SupplierWebsite, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.ImportCode, _DelimiterChar));
-                // Measurements are turned into text by UnitMeasure before escaping, because the
-                // formatted text may contain the quote character.
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(UnitMeasure.ConvertBaseMeasureToString(material.Width), quoteString), _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(UnitMeasure.ConvertBaseMeasureToString(material.RollLength), quoteString), _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, EscapeQuotes(UnitMeasure.ConvertBaseMeasureToString(material.Thickness), quoteString), _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.PricePerMillimeter, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.Tax1Apply, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.Tax2Apply, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.SupplierWebsite, _DelimiterChar));
-                // The price method is written as its integer value, not its name, so a reader must
-                // map the number back to the enum.
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, Convert.ToInt32(material.PriceMethod), _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.ThicknessDisplay, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, material.MachiningChargeApply, _DelimiterChar));
-                data.Append(string.Format("{0}{1}{0}{2}", quoteString, Convert.ToDecimal(material.MachiningChargePerMillimeter), _DelimiterChar));
-                // The last field has no delimiter after it, so each data line ends right after
-                // ReportTags.
-                data.Append(string.Format("{0}{1}{0}", quoteString, material.ReportTags));
-
-                // WriteLine ends each row with the platform line terminator, which is CRLF on
-                // Windows.
-                tw.WriteLine(data.ToString());
+                tw.Dispose();
+                fs.Dispose();
             }
-
-            tw.Close();
-            fs.Close();
-
-            tw.Dispose();
-            fs.Dispose();
         }
 
         /// <summary>

@@ -80,8 +80,14 @@ namespace WelneTec.Repositories.Images
                     throw new Exception(WelneTec.Properties.Resources.InvalidImage + WelneTec.Properties.Resources.Separator + e.Message);
                 }
 
-                imageSource.SetImage(Key, imageStream);
-                imageStream.Close();
+                try
+                {
+                    imageSource.SetImage(Key, imageStream);
+                }
+                finally
+                {
+                    imageStream.Close();
+                }
             }
             else
             {

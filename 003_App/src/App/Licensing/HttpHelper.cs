@@ -149,6 +149,7 @@ namespace App.Licensing
                 WindowStyle = ProcessWindowStyle.Maximized
             };
             Process process = Process.Start(startInfo);
+            if (process != null) process.Dispose();
         }
 
         internal static bool IsNullOrEmpty(Array arr)
