@@ -76,7 +76,7 @@ namespace LorlaLiaCommon.Parsers.CSV
     }
 }
 
-namespace EmbeddedResources
+namespace LorlaLiaCommon.Parsers
 {
     internal class Token
     {

@@ -1,5 +1,3 @@
-using EmbeddedResources;
-
 namespace LorlaLiaCommon.Parsers.Number
 {
     public class NumberParser

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace EmbeddedResources
+namespace LorlaLiaCommon.Parsers
 {
     /// <summary>
     /// Splits a number string into digit runs and decimal-point tokens. Every other character is
