@@ -49,7 +49,6 @@ namespace LorlaLiaCommon
             Int32  Result = 0;
             try
             {
-                CultureInfo culture = CultureInfo.CurrentCulture;
                 String newvalue = value.ToString();                
                 // This parses with the current culture, then the cast drops the fraction toward
                 // zero: "6.9" gives 6 and "-6.9" gives -6. Null or unparseable text returns 0.
@@ -73,7 +72,6 @@ namespace LorlaLiaCommon
             double Result = 0;
             try
             {
-                CultureInfo culture = CultureInfo.CurrentCulture;
                 String newvalue = value.ToString();                
                 Result = Convert.ToDouble(newvalue);
                 // Math.Round rounds halves to even, so "2.5" with 0 decimals gives 2. A NoDecimals

@@ -19,7 +19,7 @@ namespace LorlaLiaCommon.Measurements
                 double DecimalFraction = Numerator / (1.0 * Denominator);
 
                 // Reconverts the Fraction to 1 7/8 inch
-                bool success = ConvertDoubleToFraction(DecimalFraction, out Numerator, out Denominator);
+                ConvertDoubleToFraction(DecimalFraction, out Numerator, out Denominator);
             }
 
             if (WholeNumber != 0)
@@ -45,30 +45,28 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public static bool ConvertDoubleToFraction(double f, out long numerator, out long denominator)
         {
-            long denmrtr = 1, dnmntr = 1;
+            long trialNumerator = 1, trialDenominator = 1;
             f = Math.Round(f, 10);
-            double i = denmrtr / dnmntr, j;
-            i = Math.Round(i, 10);
-            j = i;
+            double j = trialNumerator / trialDenominator;
 
             while (j != f)
             {
                 if (j < f)
                 {
-                    denmrtr++;
+                    trialNumerator++;
                 }
                 else
                 {
-                    dnmntr++;
-                    denmrtr = Convert.ToInt64(f * dnmntr);
+                    trialDenominator++;
+                    trialNumerator = Convert.ToInt64(f * trialDenominator);
                 }
-                j = denmrtr;
-                j /= dnmntr;
+                j = trialNumerator;
+                j /= trialDenominator;
                 j = Math.Round(j, 10);
             }
 
-            numerator = denmrtr;
-            denominator = dnmntr;
+            numerator = trialNumerator;
+            denominator = trialDenominator;
 
             return true;
         }

@@ -23,18 +23,14 @@ namespace LorlaLiaCommon.Measurements
 
         public double SquareMeterToSquareFoot(double squareMeter)
         {
-            double val = squareMeter;
             // 1 m² = 10.7639104 ft², so 2 m² gives 21.5278208 ft².
-            val = val * 10.7639104;
-            return val;
+            return squareMeter * 10.7639104;
         }
 
         public double SquareMeterToSquareYard(double squareMeter)
         {
-            double val = squareMeter;
             // 1 m² = 1.19599005 yd², so 10 m² gives 11.9599005 yd².
-            val = val * 1.19599005;
-            return val;
+            return squareMeter * 1.19599005;
         }
 
         /// <summary>
@@ -42,10 +38,8 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public double FootToMillimeter(double foot)
         {
-            double val = foot;
             // Exact factor: 1 ft = 304.8 mm, so 2.5 ft gives 762 mm.
-            val *= 304.8;
-            return val;
+            return foot * 304.8;
         }
 
         /// <summary>
@@ -63,10 +57,8 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public double YardToMillimeter(double yard)
         {
-            double val = yard;
             // 914.4 = 3 × 304.8, so 2 yd gives 1828.8 mm.
-            val *= 914.4;
-            return val;
+            return yard * 914.4;
         }
 
         /// <summary>
@@ -83,11 +75,9 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public double MillimeterToFoot(double millimeter)
         {
-            double val = millimeter;
             // 0.0032808399 is 1/304.8 rounded, so round trips drift slightly: 304.8 mm gives
             // 1.00000000152 ft.
-            val *= 0.0032808399;
-            return val;
+            return millimeter * 0.0032808399;
         }
 
         /// <summary>
@@ -104,10 +94,8 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public double MillimeterToYard(double millimeter)
         {
-            double val = millimeter;
             // Rounded like the foot factor: 914.4 mm gives 1.00000000152 yd.
-            val = val * 0.0010936133;
-            return val;
+            return millimeter * 0.0010936133;
         }
 
         /// <summary>
@@ -131,9 +119,7 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public double MeterToMillimeter(double meter)
         {
-            double val = meter;
-            val *= 1000;
-            return val;
+            return meter * 1000;
         }
 
         /// <summary>
@@ -141,9 +127,7 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public double MillimeterToMeter(double millimeter)
         {
-            double val = millimeter;
-            val *= 0.001;
-            return val;
+            return millimeter * 0.001;
         }
 
         /// <summary>

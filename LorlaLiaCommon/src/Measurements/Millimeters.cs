@@ -20,7 +20,6 @@ namespace LorlaLiaCommon.Measurements
             if (val.Trim().Length != 0)
             {
                 val = val.ToLower().Replace("m", "");
-                val = val.ToLower().Replace("m", "");
                 try
                 {
                     // Uses the current culture, so the decimal separator follows the user's

@@ -51,7 +51,7 @@ namespace LorlaLiaCommon.Measurements
             double baseMeasure;
             // Uses the current Settings as defaults and returns only baseMeasure. The error flag
             // and formatted text are discarded.
-            string output = AutoParse(val, Settings.BaseDenominator, Settings.UnitType,out error,out baseMeasure);
+            AutoParse(val, Settings.BaseDenominator, Settings.UnitType,out error,out baseMeasure);
             return baseMeasure;
         }
 
@@ -117,7 +117,7 @@ namespace LorlaLiaCommon.Measurements
         /// </summary>
         public static string ConvertBaseMeasureToString(double baseMeasure)
         {
-            return ConvertBaseMeasureToString(baseMeasure, (long)Settings.BaseDenominator, Settings.UnitType);
+            return ConvertBaseMeasureToString(baseMeasure, Settings.BaseDenominator, Settings.UnitType);
         }
 
         /// <summary>

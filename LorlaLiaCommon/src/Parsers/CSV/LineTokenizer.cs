@@ -32,11 +32,11 @@ namespace LorlaLiaCommon.Parsers.CSV
             char ch;
             string source = this.mLine;
 
-            int _looper;
+            int index;
 
-            for (_looper = 0; _looper < source.Length; _looper++)
+            for (index = 0; index < source.Length; index++)
             {
-                ch = source[_looper];
+                ch = source[index];
 
                 // The quote test runs first, so a quote character equal to the delimiter is never
                 // treated as a delimiter.
