@@ -51,7 +51,7 @@ namespace WelneTec
         /// Refreshes each piece's fallback material names so a later reload can still match
         /// materials by name.
         /// </summary>
-        void UpdatePeiceMaterialFallBackNames();
+        void UpdatePieceMaterialFallBackNames();
 
         /// <summary>
         /// Returns true or false with each out dictionary filled, so callers can report missing

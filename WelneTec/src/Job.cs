@@ -453,66 +453,66 @@ namespace WelneTec
             MissingSheetMaterials = new Dictionary<string, string>();
             MissingEdgingMaterials = new Dictionary<string, string>();
 
-            ISheetMaterial smatchk;
-            IEdgingMaterial ematchk;
+            ISheetMaterial sheetMaterial;
+            IEdgingMaterial edgingMaterial;
 
             foreach (IPiece p in this.Pieces)
             {
-                smatchk = SheetMaterials.Current.GetMaterialByUID(p.MaterialUID, p.MaterialNameFallBack, ref MissingSheetMaterials);
+                sheetMaterial = SheetMaterials.Current.GetMaterialByUID(p.MaterialUID, p.MaterialNameFallBack, ref MissingSheetMaterials);
 
                 // A blank result means nothing matched, so the piece keeps its old UID rather than
                 // being pointed at the blank material.
-                if (smatchk != SheetMaterial.BlankMaterial)
+                if (sheetMaterial != SheetMaterial.BlankMaterial)
                 {
                     // The compare avoids writing the same value back. A write raises the piece's
                     // PropertyChanged, which here dirties the job and, for MaterialUID, rebuilds
                     // UsedSheetMaterials.
-                    if (p.MaterialUID != smatchk.UID)
+                    if (p.MaterialUID != sheetMaterial.UID)
                     {
-                        p.MaterialUID = smatchk.UID;
+                        p.MaterialUID = sheetMaterial.UID;
                     }
                 }
 
                 // The same relink follows for each of the four edges: length 1, length 2, width 1
                 // and width 2. Each one uses its own fallback name.
-                ematchk = EdgingMaterials.Current.GetMaterialByUID(p.EdgeLength1MaterialUID, p.EdgeLength1MaterialNameFallBack, ref MissingEdgingMaterials);
+                edgingMaterial = EdgingMaterials.Current.GetMaterialByUID(p.EdgeLength1MaterialUID, p.EdgeLength1MaterialNameFallBack, ref MissingEdgingMaterials);
 
-                if (ematchk != EdgingMaterial.BlankMaterial)
+                if (edgingMaterial != EdgingMaterial.BlankMaterial)
                 {
-                    if (p.EdgeLength1MaterialUID != ematchk.UID)
+                    if (p.EdgeLength1MaterialUID != edgingMaterial.UID)
                     {
-                        p.EdgeLength1MaterialUID = ematchk.UID;
+                        p.EdgeLength1MaterialUID = edgingMaterial.UID;
                     }
                 }
 
 
-                ematchk = EdgingMaterials.Current.GetMaterialByUID(p.EdgeLength2MaterialUID, p.EdgeLength2MaterialNameFallBack, ref MissingEdgingMaterials);
+                edgingMaterial = EdgingMaterials.Current.GetMaterialByUID(p.EdgeLength2MaterialUID, p.EdgeLength2MaterialNameFallBack, ref MissingEdgingMaterials);
 
-                if (ematchk != EdgingMaterial.BlankMaterial)
+                if (edgingMaterial != EdgingMaterial.BlankMaterial)
                 {
-                    if (p.EdgeLength2MaterialUID != ematchk.UID)
+                    if (p.EdgeLength2MaterialUID != edgingMaterial.UID)
                     {
-                        p.EdgeLength2MaterialUID = ematchk.UID;
+                        p.EdgeLength2MaterialUID = edgingMaterial.UID;
                     }
                 }
                 
-                ematchk = EdgingMaterials.Current.GetMaterialByUID(p.EdgeWidth1MaterialUID, p.EdgeWidth1MaterialNameFallBack, ref MissingEdgingMaterials);
+                edgingMaterial = EdgingMaterials.Current.GetMaterialByUID(p.EdgeWidth1MaterialUID, p.EdgeWidth1MaterialNameFallBack, ref MissingEdgingMaterials);
 
-                if (ematchk != EdgingMaterial.BlankMaterial)
+                if (edgingMaterial != EdgingMaterial.BlankMaterial)
                 {
-                    if (p.EdgeWidth1MaterialUID != ematchk.UID)
+                    if (p.EdgeWidth1MaterialUID != edgingMaterial.UID)
                     {
-                        p.EdgeWidth1MaterialUID = ematchk.UID;
+                        p.EdgeWidth1MaterialUID = edgingMaterial.UID;
                     }
                 }
 
-                ematchk = EdgingMaterials.Current.GetMaterialByUID(p.EdgeWidth2MaterialUID, p.EdgeWidth2MaterialNameFallBack, ref MissingEdgingMaterials);
+                edgingMaterial = EdgingMaterials.Current.GetMaterialByUID(p.EdgeWidth2MaterialUID, p.EdgeWidth2MaterialNameFallBack, ref MissingEdgingMaterials);
 
-                if (ematchk != EdgingMaterial.BlankMaterial)
+                if (edgingMaterial != EdgingMaterial.BlankMaterial)
                 {
-                    if (p.EdgeWidth2MaterialUID != ematchk.UID)
+                    if (p.EdgeWidth2MaterialUID != edgingMaterial.UID)
                     {
-                        p.EdgeWidth2MaterialUID = ematchk.UID;
+                        p.EdgeWidth2MaterialUID = edgingMaterial.UID;
                     }
                 }
             }
@@ -525,7 +525,7 @@ namespace WelneTec
         /// Refreshes each piece's stored fallback name, so that a later CheckForMissingMaterials
         /// can match by name when a UID is not found.
         /// </summary>
-        public void UpdatePeiceMaterialFallBackNames()
+        public void UpdatePieceMaterialFallBackNames()
         {
             foreach (IPiece piece in this.Pieces)
             {
@@ -540,7 +540,7 @@ namespace WelneTec
         /// </summary>
         private void LoadUsedSheetMaterials()
         {
-            List<string> Uniquematerialuids = new List<string>();
+            List<string> uniqueMaterialUIDs = new List<string>();
 
             if (this.Pieces != null)
             {
@@ -548,16 +548,16 @@ namespace WelneTec
                 {
                     // A piece UID with no entry in SheetMaterials.Current is tracked here but
                     // never added below, so such pieces have no entry in UsedSheetMaterials.
-                    if (!Uniquematerialuids.Contains(piece.MaterialUID))
+                    if (!uniqueMaterialUIDs.Contains(piece.MaterialUID))
                     {
-                        Uniquematerialuids.Add(piece.MaterialUID);
+                        uniqueMaterialUIDs.Add(piece.MaterialUID);
                     }
                 }
             }
 
             // This query is lazy and reads UsedSheetMaterials again on every Count() and
             // ElementAt(). After each Remove it shrinks by one, which is what ends the while loop.
-            var RemoveMaterials = this.UsedSheetMaterials.Where(mat => !Uniquematerialuids.Contains(mat.UID));
+            var RemoveMaterials = this.UsedSheetMaterials.Where(mat => !uniqueMaterialUIDs.Contains(mat.UID));
 
             if (RemoveMaterials != null)
             {
@@ -567,15 +567,15 @@ namespace WelneTec
                     {
                         // Taking the last match each pass means the enumeration is never running
                         // while the collection is being changed.
-                        ISheetMaterial matremove = RemoveMaterials.ElementAt((RemoveMaterials.Count() - 1));
-                        bool removed = this.UsedSheetMaterials.Remove(matremove);
+                        ISheetMaterial materialToRemove = RemoveMaterials.ElementAt((RemoveMaterials.Count() - 1));
+                        this.UsedSheetMaterials.Remove(materialToRemove);
                     }
                 }
             }
 
             // Also lazy. It is enumerated while items are added to UsedSheetMaterials, and the
             // Contains check sees each add, so one material object is never added twice.
-            var AddMaterials = SheetMaterials.Current.Values.Where(mat => Uniquematerialuids.Contains(mat.UID) && (!(this.UsedSheetMaterials.Contains(mat))));
+            var AddMaterials = SheetMaterials.Current.Values.Where(mat => uniqueMaterialUIDs.Contains(mat.UID) && (!(this.UsedSheetMaterials.Contains(mat))));
 
             if (AddMaterials != null)
             {

@@ -200,11 +200,11 @@ namespace WelneTec
 
             foreach (var materialUID in edgingTotalLengths.Keys)
                 {
-                var rtnq = EdgingMaterials.Current.Where(x => x.Key == materialUID);
+                var matchingMaterials = EdgingMaterials.Current.Where(x => x.Key == materialUID);
 
-                if (rtnq.Count() > 0)
+                if (matchingMaterials.Count() > 0)
                     {
-                    var currentEdgingMaterial = rtnq.First().Value;
+                    var currentEdgingMaterial = matchingMaterials.First().Value;
                     var summaryItem =
                       new OptimizeResultsSummaryItem("") {Name = currentEdgingMaterial.Name, ItemType = OptimizeResultsSummaryItem.ResultSummaryItemType.Edging};
 
@@ -270,11 +270,11 @@ namespace WelneTec
             foreach (var materialUID in edgingTotalLengths.Keys)
                 {
                 // The material is looked up again, so the same missing UID throws again here.
-                var rtnq = EdgingMaterials.Current.Where(x => x.Key == materialUID);
+                var matchingMaterials = EdgingMaterials.Current.Where(x => x.Key == materialUID);
 
-                if (rtnq.Count() > 0)
+                if (matchingMaterials.Count() > 0)
                     {
-                    var currentEdgingMaterial = rtnq.First().Value;
+                    var currentEdgingMaterial = matchingMaterials.First().Value;
                     if (currentEdgingMaterial.MachiningChargeApply)
                         {
                         // The line name is the same for every edging material, so lines are told
@@ -350,12 +350,10 @@ namespace WelneTec
                 {
                 foreach (var pieceitem in currentSheet.Value.PlacedPieces)
                     {
-                    var rtnq = job.Pieces.FirstOrDefault(x => x.UID == pieceitem.LinkedInputPiece.ExternalPieceID);
+                    var currentPiece = job.Pieces.FirstOrDefault(x => x.UID == pieceitem.LinkedInputPiece.ExternalPieceID);
 
-                    if (rtnq != null)
+                    if (currentPiece != null)
                         {
-                        var currentPiece = rtnq;
-
                         #region Calculate Piece Edges
 
                         // Edges set to the none material are skipped, so they never appear as a

@@ -23,25 +23,25 @@ namespace WelneTec
         private int _holes;
         private int _groove;
         private CanRotateOptions _canRotate;
-        private string _edgeWidth1Material;
-        private string _edgeWidth2Material;
-        private string _edgeLength1Material;
-        private string _edgeLength2Material;
+        private string _edgeWidth1MaterialUID;
+        private string _edgeWidth2MaterialUID;
+        private string _edgeLength1MaterialUID;
+        private string _edgeLength2MaterialUID;
         private int _priority;
-        private string _material;
+        private string _materialUID;
         private string _materialNameFallBack;
         private string _edgeWidth1MaterialNameFallBack;
         private string _edgeWidth2MaterialNameFallBack;
         private string _edgeLength1MaterialNameFallBack;
         private string _edgeLength2MaterialNameFallBack;
-        private string Note1_;
+        private string _note1;
         private string _note2;
         private string _note3;
         private string _note4;
         private string _group;
         private bool _isSelected;
         private bool _includeEdgingThickness;
-        private EventAggregator _eventAggregator;
+        private IEventAggregator _eventAggregator;
 
         public Piece()
         {
@@ -73,10 +73,8 @@ namespace WelneTec
             // Setting MaterialUID looks up the sheet material, stores its name as the fallback and
             // calls Validate.
             MaterialUID = "";
-            MaterialUID = "";
 
-            // The cast assumes the shared aggregator is the concrete Prism EventAggregator.
-            _eventAggregator = (EventAggregator)ConstantObjects.Instance.EventAgg;
+            _eventAggregator = ConstantObjects.Instance.EventAgg;
             // The minimum piece sizes come from the saved options. When the options are saved
             // again, IsValid is re-announced so that bound views re-read it.
             _eventAggregator.GetEvent<OptionsSavedEvent>().Subscribe(e => Validate());
@@ -101,7 +99,7 @@ namespace WelneTec
 
         #endregion
 
-        #region PreportiesForThisClass
+        #region PropertiesForThisClass
 
         [MappableProperty]
         public string UID
@@ -135,12 +133,12 @@ namespace WelneTec
         [MappableProperty]
         public string Note1
         {
-            get { return Note1_; }
+            get { return _note1; }
             set
             {
-                if (Note1_ != value)
+                if (_note1 != value)
                 {
-                    Note1_ = value;
+                    _note1 = value;
                     OnPropertyChanged("Note1");
                 }
             }
@@ -306,24 +304,24 @@ namespace WelneTec
         {
             get
             {
-                double adjustedHeight = Height;
+                double outerPieceHeight = Height;
 
                 if (IncludeEdgingThickness == true)
                 {
-                    return adjustedHeight;
+                    return outerPieceHeight;
                 }
 
                 if (EdgeWidth1MaterialUID != EdgingMaterial.NoneMaterial.UID)
                 {
-                    adjustedHeight += EdgeWidth1Material.Thickness;
+                    outerPieceHeight += EdgeWidth1Material.Thickness;
                 }
 
                 if (EdgeWidth2MaterialUID != EdgingMaterial.NoneMaterial.UID)
                 {
-                    adjustedHeight += EdgeWidth2Material.Thickness;
+                    outerPieceHeight += EdgeWidth2Material.Thickness;
                 }
 
-                return adjustedHeight;
+                return outerPieceHeight;
             }
         }
 
@@ -552,12 +550,12 @@ namespace WelneTec
         [MappableProperty]
         public string EdgeLength1MaterialUID
         {
-            get { return _edgeLength1Material; }
+            get { return _edgeLength1MaterialUID; }
             set
             {
-                if (_edgeLength1Material != value)
+                if (_edgeLength1MaterialUID != value)
                 {
-                    _edgeLength1Material = value;
+                    _edgeLength1MaterialUID = value;
 
                     // The fallback name is copied from the resolved material at the moment the UID
                     // changes, so the stored name always follows the last UID set. Only the width
@@ -581,12 +579,12 @@ namespace WelneTec
         [MappableProperty]
         public string EdgeLength2MaterialUID
         {
-            get { return _edgeLength2Material; }
+            get { return _edgeLength2MaterialUID; }
             set
             {
-                if (_edgeLength2Material != value)
+                if (_edgeLength2MaterialUID != value)
                 {
-                    _edgeLength2Material = value;
+                    _edgeLength2MaterialUID = value;
 
                     EdgeLength2MaterialNameFallBack = EdgeLength2Material.Name;
                     OnPropertyChanged("EdgingDisplay");
@@ -606,12 +604,12 @@ namespace WelneTec
         [MappableProperty]
         public string EdgeWidth1MaterialUID
         {
-            get { return _edgeWidth1Material; }
+            get { return _edgeWidth1MaterialUID; }
             set
             {
-                if (_edgeWidth1Material != value)
+                if (_edgeWidth1MaterialUID != value)
                 {
-                    _edgeWidth1Material = value;
+                    _edgeWidth1MaterialUID = value;
 
                     // Width edges change the height sizes, not the width sizes.
                     EdgeWidth1MaterialNameFallBack = EdgeWidth1Material.Name;
@@ -632,12 +630,12 @@ namespace WelneTec
         [MappableProperty]
         public string EdgeWidth2MaterialUID
         {
-            get { return _edgeWidth2Material; }
+            get { return _edgeWidth2MaterialUID; }
             set
             {
-                if (_edgeWidth2Material != value)
+                if (_edgeWidth2MaterialUID != value)
                 {
-                    _edgeWidth2Material = value;
+                    _edgeWidth2MaterialUID = value;
 
                     EdgeWidth2MaterialNameFallBack = EdgeWidth2Material.Name;
                     OnPropertyChanged("EdgingDisplay");
@@ -732,12 +730,12 @@ namespace WelneTec
         [MappableProperty]
         public string MaterialUID
         {
-            get { return _material; }
+            get { return _materialUID; }
             set
             {
-                if (_material != value)
+                if (_materialUID != value)
                 {
-                    _material = value;
+                    _materialUID = value;
 
                     // The material lookup runs here, so the fallback name always follows the last
                     // UID set. Validate is called because the sheet size and grain drive both size

@@ -163,14 +163,14 @@ namespace WelneTec
         {
             // The comparison ignores case via ToUpper; when several materials share a name, which
             // one is first depends on dictionary enumeration order.
-            var str = from p in Values
+            var uids = from p in Values
                       where p.Name.ToUpper() == MaterialName.ToUpper()
                       select p.UID;
 
-            var str1 = str.FirstOrDefault();
+            var uid = uids.FirstOrDefault();
 
             // A miss returns "" and never null, so callers test against "".
-            return str1 != null ? str1 : "";
+            return uid != null ? uid : "";
         }
 
         /// <summary>
@@ -181,13 +181,13 @@ namespace WelneTec
         public string GetUIDByMaterialImportCode(string MaterialImportCode)
         {
             // Every material needs a non-null ImportCode or this throws.
-            var str = from p in Values
+            var uids = from p in Values
                       where p.ImportCode.ToUpper() == MaterialImportCode.ToUpper()
                       select p.UID;
 
-            var str1 = str.FirstOrDefault();
+            var uid = uids.FirstOrDefault();
 
-            return str1 != null ? str1 : "";
+            return uid != null ? uid : "";
         }
 
         /// <summary>
