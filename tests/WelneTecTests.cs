@@ -291,7 +291,7 @@ namespace Tests
 
                 var patterns = new DashPatterns();
                 typeof(DashPatterns).GetField("_filename", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(patterns, c.File("dashes.xml"));
-                patterns.LoadOfCreateDefault();
+                patterns.LoadOrCreateDefault();
                 Assert.Equal(5, patterns.Count);
                 var again = new DashPatternRepository(new XmlDashPatternRepositorySource(c.File("dashes.xml"))).Load().ToList();
                 Assert.Equal(patterns.Keys.OrderBy(k => k), again.Select(p => p.UID).OrderBy(k => k));

@@ -51,7 +51,7 @@ namespace WelneTec
         /// Loads like Load, then seeds five default patterns and writes them out when the file
         /// gives none, so later loads find them.
         /// </summary>
-        public void LoadOfCreateDefault()
+        public void LoadOrCreateDefault()
         {
             this.Clear();
             //Create Repository
@@ -133,7 +133,7 @@ namespace WelneTec
 
         #region Static
         /// <summary>
-        /// Created when the class is first used but left empty until Load or LoadOfCreateDefault is
+        /// Created when the class is first used but left empty until Load or LoadOrCreateDefault is
         /// called.
         /// </summary>
         private static DashPatterns _instance = new DashPatterns();

@@ -68,14 +68,14 @@ namespace WelneTec
         private bool _tax1Apply;
         private bool _tax2Apply;
         
-        private decimal _machinechargeamount;
+        private decimal _machiningChargePerMillimeter;
         private double _width;
         private double _thickness;
         private double _thicknessDisplay;
         private double _wasteagePercent;
 
-        private decimal _price;
-        private bool _machinecharge;
+        private decimal _pricePerMillimeter;
+        private bool _machiningChargeApply;
         
         private double _rollLength;
 
@@ -197,14 +197,14 @@ namespace WelneTec
         [MappableProperty]
         public decimal PricePerMillimeter
         {
-            get { return _price; }
+            get { return _pricePerMillimeter; }
             set
             {
                 // All the other price views derive from this field, so their notifications are
                 // raised here rather than in their own setters.
-                if (_price != value)
+                if (_pricePerMillimeter != value)
                 {
-                    _price = value;
+                    _pricePerMillimeter = value;
                     OnPropertyChanged("PricePerMillimeter");
                     OnPropertyChanged("PricePerFoot");
                     OnPropertyChanged("PricePerYard");
@@ -313,14 +313,14 @@ namespace WelneTec
         [MappableProperty]
         public decimal MachiningChargePerMillimeter
         {
-            get { return _machinechargeamount; }
+            get { return _machiningChargePerMillimeter; }
             set
             {
                 // Every unit view of the machining charge reads this one field, so all four change
                 // notifications fire together and only on a real change.
-                if (this._machinechargeamount != value)
+                if (this._machiningChargePerMillimeter != value)
                 {
-                    this._machinechargeamount = value;
+                    this._machiningChargePerMillimeter = value;
                     OnPropertyChanged("MachiningChargePerMillimeter");
                     OnPropertyChanged("MachiningChargePerMeter");
                     OnPropertyChanged("MachiningChargePerFoot");
@@ -332,8 +332,8 @@ namespace WelneTec
         [MappableProperty]
         public bool MachiningChargeApply
         {
-            get { return this._machinecharge; }
-            set { if (this._machinecharge != value) { this._machinecharge = value; OnPropertyChanged("MachiningChargeApply"); } }
+            get { return this._machiningChargeApply; }
+            set { if (this._machiningChargeApply != value) { this._machiningChargeApply = value; OnPropertyChanged("MachiningChargeApply"); } }
         }
 
         public decimal PricePerFullRoll

@@ -124,27 +124,27 @@ namespace WelneTec
         /// A blank or "none" name gives NoneMaterial; an unknown name gets a throwaway material
         /// whose UID is its index in MissingEdgingMaterials, e.g. the third new name gets "2".
         /// </summary>
-        public Interfaces.IEdgingMaterial GetMaterialByName(string NaterialName, ref Dictionary<string, string> MissingEdgingMaterials)
+        public Interfaces.IEdgingMaterial GetMaterialByName(string MaterialName, ref Dictionary<string, string> MissingEdgingMaterials)
         {
             Interfaces.IEdgingMaterial EM;
-            if (NaterialName.Trim() == "" || NaterialName.ToLower() == WelneTec.EdgingMaterial.NoneMaterial.Name.ToLower())
+            if (MaterialName.Trim() == "" || MaterialName.ToLower() == WelneTec.EdgingMaterial.NoneMaterial.Name.ToLower())
                 EM = EdgingMaterial.NoneMaterial;
             else
             {
                 //For now, we only look in the current set of edging materials (EdgingMaterials.Current)
-                string id = EdgingMaterials.Current.GetUIDByMaterialName(NaterialName);
+                string id = EdgingMaterials.Current.GetUIDByMaterialName(MaterialName);
                 if(id != "")
                     EM =  EdgingMaterials.Current[id];
                 else
                 {
                     // Repeat unknown names reuse their earlier id so rows with the same name share
                     // one placeholder.
-                    if (!MissingEdgingMaterials.TryGetValue(NaterialName.ToLower(), out string newid))
+                    if (!MissingEdgingMaterials.TryGetValue(MaterialName.ToLower(), out string newid))
                     {
                         // Count-based ids stay unique only while this dictionary is filled solely
                         // through this method.
                         newid = MissingEdgingMaterials.Count.ToString();
-                        MissingEdgingMaterials.Add(NaterialName.ToLower(), newid);
+                        MissingEdgingMaterials.Add(MaterialName.ToLower(), newid);
                     }
                     EM = new EdgingMaterial() { UID = newid };
                 }

@@ -132,7 +132,7 @@ namespace WelneTec
 
             // The unused share is a plain average over materials, not weighted by sheet area. For
             // example, 0.2 and 0.4 give 0.3. With no optimizers it stays 0, as ResetTotals left it.
-            return _optimizers.Count == 0 ? 0 : (runningTotalUtilization/ (double) _optimizers.Count);
+            return _optimizers.Count == 0 ? 0 : (runningTotalUtilization / _optimizers.Count);
         }
 
         /// <summary>

@@ -149,11 +149,11 @@ namespace WelneTec
         {
             get
             {
-                StringWriter otpt = new StringWriter();
+                StringWriter output = new StringWriter();
 
-                if (HasGrain) otpt.Write(@"Grain");
-                if (otpt.ToString() != "") otpt.Write(StringTable.GetString(114));
-                return otpt.ToString();
+                if (HasGrain) output.Write(@"Grain");
+                if (output.ToString() != "") output.Write(StringTable.GetString(114));
+                return output.ToString();
             }
         }
 
@@ -162,31 +162,31 @@ namespace WelneTec
         {
             // 1 square foot is 92,903.04 square millimetres, so 0.0001 per mm² is about 9.29 per
             // ft².
-            get { return PricePerSquareMillimeter * (decimal)92903.04; }
+            get { return PricePerSquareMillimeter * 92903.04m; }
             // The setter multiplies by a rounded reciprocal, so reading back after a set may
             // differ in the last decimal places.
-            set { if (PricePerSquareFoot != value) PricePerSquareMillimeter = value * (decimal)0.0000107639104; }
+            set { if (PricePerSquareFoot != value) PricePerSquareMillimeter = value * 0.0000107639104m; }
         }
         public Decimal PricePerSquareYard
         {
-            get { return PricePerSquareMillimeter * (decimal)836127.36; }
+            get { return PricePerSquareMillimeter * 836127.36m; }
             // 1 square yard is 836,127.36 mm²; as with feet, the reciprocal is rounded.
-            set { if (value != PricePerSquareYard) this.PricePerSquareMillimeter = value * (decimal)0.00000119599005; }
+            set { if (value != PricePerSquareYard) this.PricePerSquareMillimeter = value * 0.00000119599005m; }
         }
 
         /// <summary>
         /// The square-millimetre price is the single stored price; every other price unit and the
         /// full-sheet price are derived from it.
         /// </summary>
-        decimal _fpricepersqmm;
+        decimal _pricePerSquareMillimeter;
         [MappableProperty]
-        public Decimal PricePerSquareMillimeter { get { return _fpricepersqmm; } set { if (_fpricepersqmm != value) { _fpricepersqmm = value; OnPropertyChanged("PricePerSquareMillimeter"); OnPropertyChanged(StringTable.GetString(3283)); OnPropertyChanged(StringTable.GetString(3198)); OnPropertyChanged(StringTable.GetString(3283)); OnPropertyChanged("PricePerFullSheet"); OnPropertyChanged(StringTable.GetString(3359)); } } }
+        public Decimal PricePerSquareMillimeter { get { return _pricePerSquareMillimeter; } set { if (_pricePerSquareMillimeter != value) { _pricePerSquareMillimeter = value; OnPropertyChanged("PricePerSquareMillimeter"); OnPropertyChanged(StringTable.GetString(3283)); OnPropertyChanged(StringTable.GetString(3198)); OnPropertyChanged(StringTable.GetString(3283)); OnPropertyChanged("PricePerFullSheet"); OnPropertyChanged(StringTable.GetString(3359)); } } }
 
         public Decimal PricePerSquareMeter
         {
             // 1 m² is 1,000,000 mm², so 25 per m² is stored as 0.000025 per mm².
-            get { return PricePerSquareMillimeter * (decimal)1000000; }
-            set { if (value != PricePerSquareMeter) PricePerSquareMillimeter = value * (decimal)0.000001; }
+            get { return PricePerSquareMillimeter * 1000000m; }
+            set { if (value != PricePerSquareMeter) PricePerSquareMillimeter = value * 0.000001m; }
         }
 
         Decimal _CuttingChargePerMillimeterAmount;
@@ -200,21 +200,21 @@ namespace WelneTec
         public Decimal CuttingChargePerMeterAmount
         {
             // Per-metre charge 1.50 is stored as 0.0015 per millimetre.
-            get { return CuttingChargePerMillimeterAmount * (decimal)1000; }
+            get { return CuttingChargePerMillimeterAmount * 1000m; }
             set { if (CuttingChargePerMeterAmount != value) CuttingChargePerMillimeterAmount = value / 1000; }
         }
         public Decimal CuttingChargePerYardAmount
         {
             // 914.4 mm to the yard; the setter uses a rounded reciprocal, so round trips may drift
             // slightly.
-            get { return CuttingChargePerMillimeterAmount * (decimal)914.4; }
-            set { if (CuttingChargePerYardAmount != value) CuttingChargePerMillimeterAmount = value * (decimal)0.0010936133; }
+            get { return CuttingChargePerMillimeterAmount * 914.4m; }
+            set { if (CuttingChargePerYardAmount != value) CuttingChargePerMillimeterAmount = value * 0.0010936133m; }
         }
         public Decimal CuttingChargePerFootAmount
         {
             // 304.8 mm to the foot, again with a rounded reciprocal in the setter.
-            get { return CuttingChargePerMillimeterAmount * (decimal)304.8; }
-            set { if (CuttingChargePerFootAmount != value) CuttingChargePerMillimeterAmount = value * (decimal)0.0032808399; }
+            get { return CuttingChargePerMillimeterAmount * 304.8m; }
+            set { if (CuttingChargePerFootAmount != value) CuttingChargePerMillimeterAmount = value * 0.0032808399m; }
         }
 
         bool _CuttingChargePerUnitLengthApply;

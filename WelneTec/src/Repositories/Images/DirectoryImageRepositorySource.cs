@@ -125,7 +125,7 @@ namespace WelneTec.Repositories.Images
 			// the caller must close it.
 			if (!opened.TryGetValue(Key, out streams))
 				return;
-			try { Data.Close(); bool x = streams.Remove(Data); }
+			try { Data.Close(); streams.Remove(Data); }
 			catch { }
 		}
 

@@ -117,7 +117,7 @@ namespace WelneTec.Repositories.Job
 
             // The flag read from the file is kept here and written back after the pieces are
             // added, so whatever the additions do to it, the loaded value is what remains.
-            bool jobDirtyVal = job.IsOptimizationDirty;
+            bool isOptimizationDirty = job.IsOptimizationDirty;
 
             // Read in pieces.
             var pieces = from piece_xml in doc.Descendants("Piece")
@@ -194,7 +194,7 @@ namespace WelneTec.Repositories.Job
             job.IsDirty = false;
             // Restores the saved flag after IsDirty is cleared. A file without the element gives
             // true, so such a job is treated as needing optimization again.
-            job.IsOptimizationDirty = jobDirtyVal;
+            job.IsOptimizationDirty = isOptimizationDirty;
         }
 
         /// <summary>

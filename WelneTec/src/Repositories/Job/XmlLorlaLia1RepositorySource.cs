@@ -42,7 +42,7 @@ namespace WelneTec.Repositories.Job
 
             // Every field falls back to an empty string, and a missing required date becomes
             // DateTime.MinValue, so a sparse file still loads.
-            var XMLJobTemp = from c in xdoc.Descendants("LorlaLiaData")
+            var jobRecords = from c in xdoc.Descendants("LorlaLiaData")
                              select new
                              {
                                  ClientName = (string)c.Element("client_Name") ?? "",
@@ -61,36 +61,31 @@ namespace WelneTec.Repositories.Job
 
             // If several LorlaLiaData elements exist, each one overwrites the job fields, so the
             // last one wins.
-            foreach (var XMLJobTempX in XMLJobTemp)
+            foreach (var jobRecord in jobRecords)
                 try
                 {
 
-                    job.ClientName = XMLJobTempX.ClientName ?? "";
+                    job.ClientName = jobRecord.ClientName ?? "";
 
-                    job.ClientPhone = XMLJobTempX.ClientPhone ?? "";
+                    job.ClientPhone = jobRecord.ClientPhone ?? "";
 
-                    job.ClientFax = XMLJobTempX.ClientFax ?? "";
+                    job.ClientFax = jobRecord.ClientFax ?? "";
 
-                    job.ClientCell = XMLJobTempX.ClientCell ?? "";
+                    job.ClientCell = jobRecord.ClientCell ?? "";
 
-                    job.ClientEmail = XMLJobTempX.ClientEmail ?? "";
+                    job.ClientEmail = jobRecord.ClientEmail ?? "";
 
-                    job.ClientAddress = XMLJobTempX.ClientAddress ?? "";
+                    job.ClientAddress = jobRecord.ClientAddress ?? "";
 
-                    job.JobDateRequired = XMLJobTempX.JobDateRequired;
+                    job.JobDateRequired = jobRecord.JobDateRequired;
 
-                    job.JobNotes = XMLJobTempX.JobNotes ?? "";
+                    job.JobNotes = jobRecord.JobNotes ?? "";
 
-                    job.JobReference = XMLJobTempX.JobReference ?? "";
+                    job.JobReference = jobRecord.JobReference ?? "";
 
                     // The sheet material must be captured here, before the piece query runs,
                     // because every piece takes it as its material.
-                    SheetMaterial = XMLJobTempX.SheetMat ?? "";
-
-                    string EdgingMatA = XMLJobTempX.EdgingMatA;
-
-                    string EdgingMatB = XMLJobTempX.EdgingMatB;
-
+                    SheetMaterial = jobRecord.SheetMat ?? "";
                 }
                 catch
                 {
@@ -103,7 +98,7 @@ namespace WelneTec.Repositories.Job
 
             // The query is deferred, so it reads SheetMaterial as it stands when the loop below
             // enumerates it, after the header loop has set it.
-            var XMLPiecesTemp = from c in xdoc.Descendants("P") 
+            var pieceRecords = from c in xdoc.Descendants("P") 
                                 select new
                                  {
                                      // Both length edges read price_ed_length and both width edges
@@ -131,58 +126,58 @@ namespace WelneTec.Repositories.Job
                                      MaterialNameFallBack = SheetMaterial ?? ""
                                  };
                               
-            foreach (var XMLPieceTemp in XMLPiecesTemp)          
+            foreach (var pieceRecord in pieceRecords)          
             {
                 IPiece newPiece = new Piece();
                 newPiece.UID = Piece.NewUID();
 
-                newPiece.Name = XMLPieceTemp.Name ?? "";
+                newPiece.Name = pieceRecord.Name ?? "";
                 
-                newPiece.Height = (double)XMLPieceTemp.Height;
+                newPiece.Height = pieceRecord.Height;
 
-                newPiece.Width = (double)XMLPieceTemp.Width;
+                newPiece.Width = pieceRecord.Width;
 
-                newPiece.Quantity = XMLPieceTemp.Quantity;
+                newPiece.Quantity = pieceRecord.Quantity;
 
-                newPiece.MaterialUID = XMLPieceTemp.MaterialUID ?? "";
+                newPiece.MaterialUID = pieceRecord.MaterialUID ?? "";
 
-                if (XMLPieceTemp.CanRotate == true)
+                if (pieceRecord.CanRotate == true)
                     newPiece.CanRotate = CanRotateOptions.Yes;
                 else
                     newPiece.CanRotate = CanRotateOptions.No;
 
-                newPiece.Holes = XMLPieceTemp.Holes;
+                newPiece.Holes = pieceRecord.Holes;
 
-                newPiece.Groove = XMLPieceTemp.Groove;
+                newPiece.Groove = pieceRecord.Groove;
 
-                newPiece.Notes = XMLPieceTemp.Notes ?? "";
+                newPiece.Notes = pieceRecord.Notes ?? "";
 
                 // edging_length gives the number of edged long sides: "1" sets only the first
                 // edge, "2" sets both, and any other value leaves both unset.
-                if (XMLPieceTemp.EdgingLength == "1")
-                    newPiece.EdgeLength1MaterialUID = XMLPieceTemp.EdgeLength1MaterialUID ?? "";
-                else if (XMLPieceTemp.EdgingLength == "2")
+                if (pieceRecord.EdgingLength == "1")
+                    newPiece.EdgeLength1MaterialUID = pieceRecord.EdgeLength1MaterialUID ?? "";
+                else if (pieceRecord.EdgingLength == "2")
                 {
-                    newPiece.EdgeLength1MaterialUID = XMLPieceTemp.EdgeLength1MaterialUID ?? "";
-                    newPiece.EdgeLength2MaterialUID = XMLPieceTemp.EdgeLength2MaterialUID ?? "";
+                    newPiece.EdgeLength1MaterialUID = pieceRecord.EdgeLength1MaterialUID ?? "";
+                    newPiece.EdgeLength2MaterialUID = pieceRecord.EdgeLength2MaterialUID ?? "";
                 }
 
                 // edging_width follows the same rule as edging_length for the two short sides.
-                if (XMLPieceTemp.EdgingWidth == "1")
-                    newPiece.EdgeWidth1MaterialUID = XMLPieceTemp.EdgeWidth1MaterialUID ?? "";
-                else if (XMLPieceTemp.EdgingWidth == "2")
+                if (pieceRecord.EdgingWidth == "1")
+                    newPiece.EdgeWidth1MaterialUID = pieceRecord.EdgeWidth1MaterialUID ?? "";
+                else if (pieceRecord.EdgingWidth == "2")
                 {
-                    newPiece.EdgeWidth1MaterialUID = XMLPieceTemp.EdgeWidth1MaterialUID ?? "";
-                    newPiece.EdgeWidth2MaterialUID = XMLPieceTemp.EdgeWidth2MaterialUID ?? "";
+                    newPiece.EdgeWidth1MaterialUID = pieceRecord.EdgeWidth1MaterialUID ?? "";
+                    newPiece.EdgeWidth2MaterialUID = pieceRecord.EdgeWidth2MaterialUID ?? "";
                 }
 
                 // Name fallbacks are set whatever the edging count, so they are filled even for
                 // edges that got no material ID.
-                newPiece.EdgeLength1MaterialNameFallBack = XMLPieceTemp.EdgeLength1MaterialNameFallBack ?? "";
-                newPiece.EdgeLength2MaterialNameFallBack = XMLPieceTemp.EdgeLength2MaterialNameFallBack ?? "";
-                newPiece.EdgeWidth1MaterialNameFallBack = XMLPieceTemp.EdgeWidth1MaterialNameFallBack ?? "";
-                newPiece.EdgeWidth2MaterialNameFallBack = XMLPieceTemp.EdgeWidth2MaterialNameFallBack ?? "";
-                newPiece.MaterialNameFallBack = XMLPieceTemp.MaterialNameFallBack ?? "";
+                newPiece.EdgeLength1MaterialNameFallBack = pieceRecord.EdgeLength1MaterialNameFallBack ?? "";
+                newPiece.EdgeLength2MaterialNameFallBack = pieceRecord.EdgeLength2MaterialNameFallBack ?? "";
+                newPiece.EdgeWidth1MaterialNameFallBack = pieceRecord.EdgeWidth1MaterialNameFallBack ?? "";
+                newPiece.EdgeWidth2MaterialNameFallBack = pieceRecord.EdgeWidth2MaterialNameFallBack ?? "";
+                newPiece.MaterialNameFallBack = pieceRecord.MaterialNameFallBack ?? "";
 
                 job.Pieces.Add(newPiece);
 

@@ -54,28 +54,28 @@ namespace WelneTec.Repositories.Materials
             var result = new List<WelneTec.Interfaces.IEdgingMaterial>();
             foreach (var item in q)
             {
-                var pm = new EdgingMaterial();
-                pm.UID = item.UID ?? "";
-                pm.Name = item.Name ?? "";
-                pm.ShortName = item.ShortName ?? "";
-                pm.SupplierWebsite = item.SupplierWebsite ?? "";
-                pm.ImportCode = item.ImportCode ?? "";
-                pm.RollLength = item.RollLength;
-                pm.Width = item.Width;
-                pm.WasteagePercent = item.WasteagePercent;
+                var material = new EdgingMaterial();
+                material.UID = item.UID ?? "";
+                material.Name = item.Name ?? "";
+                material.ShortName = item.ShortName ?? "";
+                material.SupplierWebsite = item.SupplierWebsite ?? "";
+                material.ImportCode = item.ImportCode ?? "";
+                material.RollLength = item.RollLength;
+                material.Width = item.Width;
+                material.WasteagePercent = item.WasteagePercent;
                 // The stored Price element maps to PricePerMillimeter; the element name and the
                 // property name differ.
-                pm.PricePerMillimeter = item.Price;
-                pm.MachiningChargePerMillimeter = item.MachiningChargePerMillimeter;
-                pm.MachiningChargeApply = item.MachiningChargeApply;
+                material.PricePerMillimeter = item.Price;
+                material.MachiningChargePerMillimeter = item.MachiningChargePerMillimeter;
+                material.MachiningChargeApply = item.MachiningChargeApply;
                 // The stored integer is cast straight to the enum, so a missing PriceMethod
                 // becomes the enum member with value zero.
-                pm.PriceMethod = (LorlaLia.Enums.EdgingPricingMethod)item.PriceMethod;
-                pm.Thickness = item.Thickness;
-                pm.Tax1Apply = item.Tax1Apply;
-                pm.Tax2Apply = item.Tax2Apply;
-                pm.ReportTags = item.ReportTags ?? "";
-                result.Add(pm);
+                material.PriceMethod = (LorlaLia.Enums.EdgingPricingMethod)item.PriceMethod;
+                material.Thickness = item.Thickness;
+                material.Tax1Apply = item.Tax1Apply;
+                material.Tax2Apply = item.Tax2Apply;
+                material.ReportTags = item.ReportTags ?? "";
+                result.Add(material);
             }
             return result;
 
@@ -112,9 +112,9 @@ namespace WelneTec.Repositories.Materials
 
             // XDocument saving does not create folders, so the parent directory is made first when
             // it is absent.
-            var fi = new DirectoryInfo(System.IO.Path.GetDirectoryName(Path));
-            if (!fi.Exists)
-                fi.Create();
+            var directory = new DirectoryInfo(System.IO.Path.GetDirectoryName(Path));
+            if (!directory.Exists)
+                directory.Create();
             xdoc.Save(Path);
         }
 
