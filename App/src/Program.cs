@@ -10,7 +10,7 @@ using WelneTec.Repositories.Job;
 namespace App
 {
     /// <summary>
-    /// The program's start: each part is joined here.
+    /// The program's start: the settings, the licence check, then the job flow.
     /// </summary>
     public static class Program
     {

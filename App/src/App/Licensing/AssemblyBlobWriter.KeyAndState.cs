@@ -5,7 +5,7 @@ using System.Text;
 namespace App.Licensing
 {
     /// <summary>
-    /// The members of the licence that its other files call and that were not written there.
+    /// The licence key's format checks, the licence state queries and the licence record's reader.
     /// </summary>
     internal partial class AssemblyBlobWriter
     {
