@@ -1734,178 +1734,178 @@ namespace RalviNia
         {
             // CreateSubKey opens the key if it already exists, so on later runs this overwrites
             // the old values rather than adding to them.
-            using (RegistryKey Reg1 = Registry.CurrentUser.CreateSubKey(RegPath)) // Open or create
+            using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(RegPath)) // Open or create
             {
                 // RegistryKey.SetValue stores an int as a DWORD. A double, decimal, long or bool is
                 // stored as its ToString text, for example "True" or "2.5". The Convert calls in
                 // LoadFromDisk parse that text back.
-                Reg1.SetValue("BladeWidth", BladeWidth);
+                registryKey.SetValue("BladeWidth", BladeWidth);
                 // Decimal and double text is written in the current culture. A value saved as "15,5"
                 // under a comma-decimal culture only reads back the same under a culture that parses
                 // it the same way.
-                Reg1.SetValue("TaxSecondPercentage", TaxSecondPercentage);
-                Reg1.SetValue("TaxSecondName", TaxSecondName);
-                Reg1.SetValue("TaxSecondChargeApply", TaxSecondChargeApply);
-                Reg1.SetValue("TaxSecondCompoundTax1", TaxSecondCompoundTax1);
-                Reg1.SetValue("TaxPercentage", TaxPercentage);
-                Reg1.SetValue("StartupDeliveryCharge", StartupDeliveryCharge);            
-                Reg1.SetValue("TaxNumber", TaxNumber);
-                Reg1.SetValue("TaxName", TaxName);
-                Reg1.SetValue("TaxChargeApply", TaxChargeApply);
-                Reg1.SetValue("OptimizationRandomSeed", OptimizationRandomSeed);
-                Reg1.SetValue("StartupJobCodeAutoIncrement", StartupJobCodeAutoIncrement);
-                Reg1.SetValue("UserName", UserName);
-                Reg1.SetValue("UserEmailAddress", UserEmailAddress);
-                Reg1.SetValue("UserTitle", UserTitle);
-                Reg1.SetValue("CompanyName", CompanyName);
-                Reg1.SetValue("CompanyRegNumber", CompanyRegNumber);
-                Reg1.SetValue("CompanyPhone", CompanyPhone);
-                Reg1.SetValue("CompanyFax", CompanyFax);
-                Reg1.SetValue("CompanyEmail", CompanyEmail);
-                Reg1.SetValue("CompanyWebsite", CompanyWebsite);
-                Reg1.SetValue("CompanyAddressStreet1", CompanyAddressStreet1);
-                Reg1.SetValue("CompanyAddressStreet2", CompanyAddressStreet2);
-                Reg1.SetValue("CompanyAddressArea", CompanyAddressArea);
-                Reg1.SetValue("CompanyAddressProvince", CompanyAddressProvince);
-                Reg1.SetValue("CompanyAddressCountry", CompanyAddressCountry);
-                Reg1.SetValue("StartupJobCodeAutoIncrement", StartupJobCodeAutoIncrement);
-                Reg1.SetValue("StartupJobCodePrefix", StartupJobCodePrefix);
-                Reg1.SetValue("StartupJobCodeSuffix", StartupJobCodeSuffix);
-                Reg1.SetValue("StartupJobReference", StartupJobReference);
-                Reg1.SetValue("StartupClientName", StartupClientName);
-                Reg1.SetValue("StartupClientAddress", StartupClientAddress);
-                Reg1.SetValue("StartupClientCell", StartupClientCell);
-                Reg1.SetValue("StartupClientPhone", StartupClientPhone);
-                Reg1.SetValue("StartupClientFax", StartupClientFax);
-                Reg1.SetValue("StartupClientEmail", StartupClientEmail);
-                Reg1.SetValue("StartupDeliveryAddress1", StartupDeliveryAddress1);
-                Reg1.SetValue("StartupDeliveryAddress2", StartupDeliveryAddress2);
-                Reg1.SetValue("StartupDeliveryAreaCode", StartupDeliveryAreaCode);
-                Reg1.SetValue("StartupDeliveryAreaName", StartupDeliveryAreaName);
-                Reg1.SetValue("StartupDeliveryProvince", StartupDeliveryProvince);
-                Reg1.SetValue("StartupDeliveryCountry", StartupDeliveryCountry);
-                Reg1.SetValue("StartupDeliveryGPSCoord", StartupDeliveryGPSCoord);
+                registryKey.SetValue("TaxSecondPercentage", TaxSecondPercentage);
+                registryKey.SetValue("TaxSecondName", TaxSecondName);
+                registryKey.SetValue("TaxSecondChargeApply", TaxSecondChargeApply);
+                registryKey.SetValue("TaxSecondCompoundTax1", TaxSecondCompoundTax1);
+                registryKey.SetValue("TaxPercentage", TaxPercentage);
+                registryKey.SetValue("StartupDeliveryCharge", StartupDeliveryCharge);            
+                registryKey.SetValue("TaxNumber", TaxNumber);
+                registryKey.SetValue("TaxName", TaxName);
+                registryKey.SetValue("TaxChargeApply", TaxChargeApply);
+                registryKey.SetValue("OptimizationRandomSeed", OptimizationRandomSeed);
+                registryKey.SetValue("StartupJobCodeAutoIncrement", StartupJobCodeAutoIncrement);
+                registryKey.SetValue("UserName", UserName);
+                registryKey.SetValue("UserEmailAddress", UserEmailAddress);
+                registryKey.SetValue("UserTitle", UserTitle);
+                registryKey.SetValue("CompanyName", CompanyName);
+                registryKey.SetValue("CompanyRegNumber", CompanyRegNumber);
+                registryKey.SetValue("CompanyPhone", CompanyPhone);
+                registryKey.SetValue("CompanyFax", CompanyFax);
+                registryKey.SetValue("CompanyEmail", CompanyEmail);
+                registryKey.SetValue("CompanyWebsite", CompanyWebsite);
+                registryKey.SetValue("CompanyAddressStreet1", CompanyAddressStreet1);
+                registryKey.SetValue("CompanyAddressStreet2", CompanyAddressStreet2);
+                registryKey.SetValue("CompanyAddressArea", CompanyAddressArea);
+                registryKey.SetValue("CompanyAddressProvince", CompanyAddressProvince);
+                registryKey.SetValue("CompanyAddressCountry", CompanyAddressCountry);
+                registryKey.SetValue("StartupJobCodeAutoIncrement", StartupJobCodeAutoIncrement);
+                registryKey.SetValue("StartupJobCodePrefix", StartupJobCodePrefix);
+                registryKey.SetValue("StartupJobCodeSuffix", StartupJobCodeSuffix);
+                registryKey.SetValue("StartupJobReference", StartupJobReference);
+                registryKey.SetValue("StartupClientName", StartupClientName);
+                registryKey.SetValue("StartupClientAddress", StartupClientAddress);
+                registryKey.SetValue("StartupClientCell", StartupClientCell);
+                registryKey.SetValue("StartupClientPhone", StartupClientPhone);
+                registryKey.SetValue("StartupClientFax", StartupClientFax);
+                registryKey.SetValue("StartupClientEmail", StartupClientEmail);
+                registryKey.SetValue("StartupDeliveryAddress1", StartupDeliveryAddress1);
+                registryKey.SetValue("StartupDeliveryAddress2", StartupDeliveryAddress2);
+                registryKey.SetValue("StartupDeliveryAreaCode", StartupDeliveryAreaCode);
+                registryKey.SetValue("StartupDeliveryAreaName", StartupDeliveryAreaName);
+                registryKey.SetValue("StartupDeliveryProvince", StartupDeliveryProvince);
+                registryKey.SetValue("StartupDeliveryCountry", StartupDeliveryCountry);
+                registryKey.SetValue("StartupDeliveryGPSCoord", StartupDeliveryGPSCoord);
                 // A long is stored as text, not as a QWORD, and Convert.ToInt64 reads it back. A
                 // counter of 1234 is stored as "1234".
-                Reg1.SetValue("StartupJobCodeCounter", StartupJobCodeCounter);                         
-                Reg1.SetValue("MinPieceLength", MinPieceLength);
-                Reg1.SetValue("MinPieceWidth", MinPieceWidth);
+                registryKey.SetValue("StartupJobCodeCounter", StartupJobCodeCounter);                         
+                registryKey.SetValue("MinPieceLength", MinPieceLength);
+                registryKey.SetValue("MinPieceWidth", MinPieceWidth);
 
-                Reg1.SetValue("LayoutViewOrientation", LayoutViewOrientation);            
-                Reg1.SetValue("LabelHeight", LabelHeight);
-                Reg1.SetValue("LabelWidth", LabelWidth);
-                Reg1.SetValue("LabelPaddingLeft", LabelPaddingLeft);
-                Reg1.SetValue("LabelPaddingRight", LabelPaddingRight);
-                Reg1.SetValue("LabelPaddingTop", LabelPaddingTop);
-                Reg1.SetValue("LabelPaddingBottom", LabelPaddingBottom);
+                registryKey.SetValue("LayoutViewOrientation", LayoutViewOrientation);            
+                registryKey.SetValue("LabelHeight", LabelHeight);
+                registryKey.SetValue("LabelWidth", LabelWidth);
+                registryKey.SetValue("LabelPaddingLeft", LabelPaddingLeft);
+                registryKey.SetValue("LabelPaddingRight", LabelPaddingRight);
+                registryKey.SetValue("LabelPaddingTop", LabelPaddingTop);
+                registryKey.SetValue("LabelPaddingBottom", LabelPaddingBottom);
 
-                Reg1.SetValue("DrawingScreenLineThicknessSheet", DrawingScreenLineThicknessSheet);
-                Reg1.SetValue("DrawingScreenLineThicknessPiece", DrawingScreenLineThicknessPiece);
-                Reg1.SetValue("DrawingScreenLineThicknessEdging", DrawingScreenLineThicknessEdging);
-                Reg1.SetValue("DrawingScreenFontSizeLabelPiece", DrawingScreenFontSizeLabelPiece);
-                Reg1.SetValue("DrawingScreenFontSizeLabelSheetDimensionTop", DrawingScreenFontSizeLabelSheetDimensionTop);
-                Reg1.SetValue("DrawingScreenFontSizeLabelSheetDimensionSide", DrawingScreenFontSizeLabelSheetDimensionSide);
-                Reg1.SetValue("DrawingScreenFontSizeLabelPieceDimensionTop", DrawingScreenFontSizeLabelPieceDimensionTop);
-                Reg1.SetValue("DrawingScreenFontSizeLabelPieceDimensionSide", DrawingScreenFontSizeLabelPieceDimensionSide);
-                Reg1.SetValue("DrawingScreenLineColourSheet", DrawingScreenLineColourSheet);
-                Reg1.SetValue("DrawingScreenLineColourPiece", DrawingScreenLineColourPiece);
-                Reg1.SetValue("DrawingScreenFillColourSheet", DrawingScreenFillColourSheet);
-                Reg1.SetValue("DrawingScreenFillColourPiece", DrawingScreenFillColourPiece);
-                Reg1.SetValue("DrawingScreenFontColourLabelPiece", DrawingScreenFontColourLabelPiece);
-                Reg1.SetValue("DrawingScreenFontColourLabelSheetDimensionTop", DrawingScreenFontColourLabelSheetDimensionTop);
-                Reg1.SetValue("DrawingScreenFontColourLabelSheetDimensionSide", DrawingScreenFontColourLabelSheetDimensionSide);
-                Reg1.SetValue("DrawingScreenFontColourLabelPieceDimensionTop", DrawingScreenFontColourLabelPieceDimensionTop);
-                Reg1.SetValue("DrawingScreenFontColourLabelPieceDimensionSide", DrawingScreenFontColourLabelPieceDimensionSide);
-                Reg1.SetValue("DrawingScreenPieceSymbolOption", DrawingScreenPieceSymbolOption);
+                registryKey.SetValue("DrawingScreenLineThicknessSheet", DrawingScreenLineThicknessSheet);
+                registryKey.SetValue("DrawingScreenLineThicknessPiece", DrawingScreenLineThicknessPiece);
+                registryKey.SetValue("DrawingScreenLineThicknessEdging", DrawingScreenLineThicknessEdging);
+                registryKey.SetValue("DrawingScreenFontSizeLabelPiece", DrawingScreenFontSizeLabelPiece);
+                registryKey.SetValue("DrawingScreenFontSizeLabelSheetDimensionTop", DrawingScreenFontSizeLabelSheetDimensionTop);
+                registryKey.SetValue("DrawingScreenFontSizeLabelSheetDimensionSide", DrawingScreenFontSizeLabelSheetDimensionSide);
+                registryKey.SetValue("DrawingScreenFontSizeLabelPieceDimensionTop", DrawingScreenFontSizeLabelPieceDimensionTop);
+                registryKey.SetValue("DrawingScreenFontSizeLabelPieceDimensionSide", DrawingScreenFontSizeLabelPieceDimensionSide);
+                registryKey.SetValue("DrawingScreenLineColourSheet", DrawingScreenLineColourSheet);
+                registryKey.SetValue("DrawingScreenLineColourPiece", DrawingScreenLineColourPiece);
+                registryKey.SetValue("DrawingScreenFillColourSheet", DrawingScreenFillColourSheet);
+                registryKey.SetValue("DrawingScreenFillColourPiece", DrawingScreenFillColourPiece);
+                registryKey.SetValue("DrawingScreenFontColourLabelPiece", DrawingScreenFontColourLabelPiece);
+                registryKey.SetValue("DrawingScreenFontColourLabelSheetDimensionTop", DrawingScreenFontColourLabelSheetDimensionTop);
+                registryKey.SetValue("DrawingScreenFontColourLabelSheetDimensionSide", DrawingScreenFontColourLabelSheetDimensionSide);
+                registryKey.SetValue("DrawingScreenFontColourLabelPieceDimensionTop", DrawingScreenFontColourLabelPieceDimensionTop);
+                registryKey.SetValue("DrawingScreenFontColourLabelPieceDimensionSide", DrawingScreenFontColourLabelPieceDimensionSide);
+                registryKey.SetValue("DrawingScreenPieceSymbolOption", DrawingScreenPieceSymbolOption);
 
-                Reg1.SetValue("DrawingPrintLineThicknessSheet", DrawingPrintLineThicknessSheet);
-                Reg1.SetValue("DrawingPrintLineThicknessPiece", DrawingPrintLineThicknessPiece);
-                Reg1.SetValue("DrawingPrintLineThicknessEdging", DrawingPrintLineThicknessEdging);
-                Reg1.SetValue("DrawingPrintFontSizeLabelPiece", DrawingPrintFontSizeLabelPiece);
-                Reg1.SetValue("DrawingPrintFontSizeLabelSheetDimensionTop", DrawingPrintFontSizeLabelSheetDimensionTop);
-                Reg1.SetValue("DrawingPrintFontSizeLabelSheetDimensionSide", DrawingPrintFontSizeLabelSheetDimensionSide);
-                Reg1.SetValue("DrawingPrintFontSizeLabelPieceDimensionTop", DrawingPrintFontSizeLabelPieceDimensionTop);
-                Reg1.SetValue("DrawingPrintFontSizeLabelPieceDimensionSide", DrawingPrintFontSizeLabelPieceDimensionSide);
-                Reg1.SetValue("DrawingPrintLineColourSheet", DrawingPrintLineColourSheet);
-                Reg1.SetValue("DrawingPrintLineColourPiece", DrawingPrintLineColourPiece);
-                Reg1.SetValue("DrawingPrintFillColourSheet", DrawingPrintFillColourSheet);
-                Reg1.SetValue("DrawingPrintFillColourPiece", DrawingPrintFillColourPiece);
-                Reg1.SetValue("DrawingPrintFontColourLabelPiece", DrawingPrintFontColourLabelPiece);
-                Reg1.SetValue("DrawingPrintFontColourLabelSheetDimensionTop", DrawingPrintFontColourLabelSheetDimensionTop);
-                Reg1.SetValue("DrawingPrintFontColourLabelSheetDimensionSide", DrawingPrintFontColourLabelSheetDimensionSide);
-                Reg1.SetValue("DrawingPrintFontColourLabelPieceDimensionTop", DrawingPrintFontColourLabelPieceDimensionTop);
-                Reg1.SetValue("DrawingPrintFontColourLabelPieceDimensionSide", DrawingPrintFontColourLabelPieceDimensionSide);
-                Reg1.SetValue("DrawingPrintPieceSymbolOption", DrawingPrintPieceSymbolOption);
+                registryKey.SetValue("DrawingPrintLineThicknessSheet", DrawingPrintLineThicknessSheet);
+                registryKey.SetValue("DrawingPrintLineThicknessPiece", DrawingPrintLineThicknessPiece);
+                registryKey.SetValue("DrawingPrintLineThicknessEdging", DrawingPrintLineThicknessEdging);
+                registryKey.SetValue("DrawingPrintFontSizeLabelPiece", DrawingPrintFontSizeLabelPiece);
+                registryKey.SetValue("DrawingPrintFontSizeLabelSheetDimensionTop", DrawingPrintFontSizeLabelSheetDimensionTop);
+                registryKey.SetValue("DrawingPrintFontSizeLabelSheetDimensionSide", DrawingPrintFontSizeLabelSheetDimensionSide);
+                registryKey.SetValue("DrawingPrintFontSizeLabelPieceDimensionTop", DrawingPrintFontSizeLabelPieceDimensionTop);
+                registryKey.SetValue("DrawingPrintFontSizeLabelPieceDimensionSide", DrawingPrintFontSizeLabelPieceDimensionSide);
+                registryKey.SetValue("DrawingPrintLineColourSheet", DrawingPrintLineColourSheet);
+                registryKey.SetValue("DrawingPrintLineColourPiece", DrawingPrintLineColourPiece);
+                registryKey.SetValue("DrawingPrintFillColourSheet", DrawingPrintFillColourSheet);
+                registryKey.SetValue("DrawingPrintFillColourPiece", DrawingPrintFillColourPiece);
+                registryKey.SetValue("DrawingPrintFontColourLabelPiece", DrawingPrintFontColourLabelPiece);
+                registryKey.SetValue("DrawingPrintFontColourLabelSheetDimensionTop", DrawingPrintFontColourLabelSheetDimensionTop);
+                registryKey.SetValue("DrawingPrintFontColourLabelSheetDimensionSide", DrawingPrintFontColourLabelSheetDimensionSide);
+                registryKey.SetValue("DrawingPrintFontColourLabelPieceDimensionTop", DrawingPrintFontColourLabelPieceDimensionTop);
+                registryKey.SetValue("DrawingPrintFontColourLabelPieceDimensionSide", DrawingPrintFontColourLabelPieceDimensionSide);
+                registryKey.SetValue("DrawingPrintPieceSymbolOption", DrawingPrintPieceSymbolOption);
 
-                Reg1.SetValue("OptimizationType", OptimizationType);
-                Reg1.SetValue("PieceEdgingType", PieceEdgingType);
-                Reg1.SetValue("PieceRotationType", PieceRotationType);
-                Reg1.SetValue("WastageType", WastageType);
-                Reg1.SetValue("OptimizationNoStages", OptimizationNoStages);
+                registryKey.SetValue("OptimizationType", OptimizationType);
+                registryKey.SetValue("PieceEdgingType", PieceEdgingType);
+                registryKey.SetValue("PieceRotationType", PieceRotationType);
+                registryKey.SetValue("WastageType", WastageType);
+                registryKey.SetValue("OptimizationNoStages", OptimizationNoStages);
 
-                Reg1.SetValue("LastOpenSavePath", LastOpenSavePath);
-                Reg1.SetValue("LastOpenSaveFileName", LastOpenSaveFileName);
-                Reg1.SetValue("LastPieceImportExportFileName", LastPieceImportExportFileName);
-                Reg1.SetValue("LastPieceImportExportPath", LastPieceImportExportPath);
-                Reg1.SetValue("LastEdgingImportExportPath", LastEdgingImportExportPath);
-                Reg1.SetValue("LastEdgingImportExportFileName", LastEdgingImportExportFileName);
-                Reg1.SetValue("LastSheetImportExportPath", LastSheetImportExportPath);
-                Reg1.SetValue("LastSheetImportExportFileName", LastSheetImportExportFileName);
-                Reg1.SetValue("Language", Language);
-                Reg1.SetValue("Theme", Theme);
-                Reg1.SetValue("Measurement", Measurement);
+                registryKey.SetValue("LastOpenSavePath", LastOpenSavePath);
+                registryKey.SetValue("LastOpenSaveFileName", LastOpenSaveFileName);
+                registryKey.SetValue("LastPieceImportExportFileName", LastPieceImportExportFileName);
+                registryKey.SetValue("LastPieceImportExportPath", LastPieceImportExportPath);
+                registryKey.SetValue("LastEdgingImportExportPath", LastEdgingImportExportPath);
+                registryKey.SetValue("LastEdgingImportExportFileName", LastEdgingImportExportFileName);
+                registryKey.SetValue("LastSheetImportExportPath", LastSheetImportExportPath);
+                registryKey.SetValue("LastSheetImportExportFileName", LastSheetImportExportFileName);
+                registryKey.SetValue("Language", Language);
+                registryKey.SetValue("Theme", Theme);
+                registryKey.SetValue("Measurement", Measurement);
                 // The enum is stored as its integer value. Reordering or renumbering the UnitTypes
                 // members changes what an old stored number means.
-                Reg1.SetValue("UnitType", (int)UnitType);
-                Reg1.SetValue("BaseDenominator", BaseDenominator);
+                registryKey.SetValue("UnitType", (int)UnitType);
+                registryKey.SetValue("BaseDenominator", BaseDenominator);
             
                 // Each path is followed by a '|'. That character cannot occur in a Windows file path,
                 // so it can serve as the separator. For example, "a.cut" and "b.cut" become
                 // "a.cut|b.cut|", and an empty list becomes "".
-                string Files = "";
+                string files = "";
                 foreach (string file in RecentFiles)
                 {
-                    Files = Files + file + "|";
+                    files = files + file + "|";
                 }
 
-                Reg1.SetValue("RecentFiles", Files);
+                registryKey.SetValue("RecentFiles", files);
 
-                Reg1.SetValue("SheetTrimTop", SheetTrimTop);
-                Reg1.SetValue("SheetTrimLeft", SheetTrimLeft);
-                Reg1.SetValue("SheetTrimBottom", SheetTrimBottom);
-                Reg1.SetValue("SheetTrimRight", SheetTrimRight);
+                registryKey.SetValue("SheetTrimTop", SheetTrimTop);
+                registryKey.SetValue("SheetTrimLeft", SheetTrimLeft);
+                registryKey.SetValue("SheetTrimBottom", SheetTrimBottom);
+                registryKey.SetValue("SheetTrimRight", SheetTrimRight);
 
-                Reg1.SetValue("EdgingDisplayFormat", EdgingDisplayFormat);
+                registryKey.SetValue("EdgingDisplayFormat", EdgingDisplayFormat);
 
-                Reg1.SetValue("ResourceListViewUnitsColumnWidth", ResourceListViewUnitsColumnWidth);
-                Reg1.SetValue("ResourceListViewLinePriceColumnWidth", ResourceListViewLinePriceColumnWidth); 
-                Reg1.SetValue("ResourceListViewResourceNameColumnWidth", ResourceListViewResourceNameColumnWidth); 
-                Reg1.SetValue("ResourceListViewUnitDescriptionColumnWidth", ResourceListViewUnitDescriptionColumnWidth);
+                registryKey.SetValue("ResourceListViewUnitsColumnWidth", ResourceListViewUnitsColumnWidth);
+                registryKey.SetValue("ResourceListViewLinePriceColumnWidth", ResourceListViewLinePriceColumnWidth); 
+                registryKey.SetValue("ResourceListViewResourceNameColumnWidth", ResourceListViewResourceNameColumnWidth); 
+                registryKey.SetValue("ResourceListViewUnitDescriptionColumnWidth", ResourceListViewUnitDescriptionColumnWidth);
 
-                Reg1.SetValue("PieceListViewNameColumnWidth", PieceListViewNameColumnWidth);
-                Reg1.SetValue("PieceListViewDimensionsColumnWidth", PieceListViewDimensionsColumnWidth);
-                Reg1.SetValue("PieceListViewQuantityColumnWidth", PieceListViewQuantityColumnWidth);
-                Reg1.SetValue("PieceListViewMaterialColumnWidth", PieceListViewMaterialColumnWidth);
-                Reg1.SetValue("PieceListViewEdgingColumnWidth", PieceListViewEdgingColumnWidth);
-                Reg1.SetValue("PieceListViewNotesColumnWidth", PieceListViewNotesColumnWidth);
-                Reg1.SetValue("PieceListViewReportTagsColumnWidth", PieceListViewReportTagsColumnWidth);
+                registryKey.SetValue("PieceListViewNameColumnWidth", PieceListViewNameColumnWidth);
+                registryKey.SetValue("PieceListViewDimensionsColumnWidth", PieceListViewDimensionsColumnWidth);
+                registryKey.SetValue("PieceListViewQuantityColumnWidth", PieceListViewQuantityColumnWidth);
+                registryKey.SetValue("PieceListViewMaterialColumnWidth", PieceListViewMaterialColumnWidth);
+                registryKey.SetValue("PieceListViewEdgingColumnWidth", PieceListViewEdgingColumnWidth);
+                registryKey.SetValue("PieceListViewNotesColumnWidth", PieceListViewNotesColumnWidth);
+                registryKey.SetValue("PieceListViewReportTagsColumnWidth", PieceListViewReportTagsColumnWidth);
 
-                Reg1.SetValue("BatchPrintCurrentLayout", BatchPrintCurrentLayout);
-                Reg1.SetValue("BatchPrintJobLayout", BatchPrintJobLayout);
-                Reg1.SetValue("BatchPrintInputItemList", BatchPrintInputItemList);
-                Reg1.SetValue("BatchPrintCuttingList", BatchPrintCuttingList);
-                Reg1.SetValue("BatchPrintJobInvoice", BatchPrintJobInvoice);
-                Reg1.SetValue("BatchPrintJobQuote", BatchPrintJobQuote);
-                Reg1.SetValue("BatchPrintJobSummary", BatchPrintJobSummary);
-                Reg1.SetValue("BatchPrintPieceLabelsPerSheet", BatchPrintPieceLabelsPerSheet);
-                Reg1.SetValue("BatchPrintPieceLabelsPerSheetLayout2", BatchPrintPieceLabelsPerSheetLayout2);
-                Reg1.SetValue("BatchPrintPieceLabelsPerSheetVisualEdging", BatchPrintPieceLabelsPerSheetVisualEdging);
+                registryKey.SetValue("BatchPrintCurrentLayout", BatchPrintCurrentLayout);
+                registryKey.SetValue("BatchPrintJobLayout", BatchPrintJobLayout);
+                registryKey.SetValue("BatchPrintInputItemList", BatchPrintInputItemList);
+                registryKey.SetValue("BatchPrintCuttingList", BatchPrintCuttingList);
+                registryKey.SetValue("BatchPrintJobInvoice", BatchPrintJobInvoice);
+                registryKey.SetValue("BatchPrintJobQuote", BatchPrintJobQuote);
+                registryKey.SetValue("BatchPrintJobSummary", BatchPrintJobSummary);
+                registryKey.SetValue("BatchPrintPieceLabelsPerSheet", BatchPrintPieceLabelsPerSheet);
+                registryKey.SetValue("BatchPrintPieceLabelsPerSheetLayout2", BatchPrintPieceLabelsPerSheetLayout2);
+                registryKey.SetValue("BatchPrintPieceLabelsPerSheetVisualEdging", BatchPrintPieceLabelsPerSheetVisualEdging);
 
-                Reg1.SetValue("LastPrintedReport", LastPrintedReport);
-                Reg1.SetValue("LastPrintedLabel", LastPrintedLabel);
+                registryKey.SetValue("LastPrintedReport", LastPrintedReport);
+                registryKey.SetValue("LastPrintedLabel", LastPrintedLabel);
             
-                Reg1.SetValue("UpdateLastCheckedVersion", UpdateLastCheckedVersion);
-                Reg1.SetValue("UpdateURL", UpdateURL);
+                registryKey.SetValue("UpdateLastCheckedVersion", UpdateLastCheckedVersion);
+                registryKey.SetValue("UpdateURL", UpdateURL);
             }
         }
 
@@ -1917,158 +1917,157 @@ namespace RalviNia
         {
             // CreateSubKey rather than OpenSubKey, so a missing key is created and the reads below
             // fall back to their defaults instead of facing a null key.
-            using (RegistryKey Reg1 = Registry.CurrentUser.CreateSubKey(RegPath)) // Open or create
+            using (RegistryKey registryKey = Registry.CurrentUser.CreateSubKey(RegPath)) // Open or create
             {
                 // GetValue boxes the default 0 as an int. Convert.ToDecimal accepts that int as well
                 // as the stored text.
-                StartupDeliveryCharge = Convert.ToDecimal(Reg1.GetValue("StartupDeliveryCharge", 0));
-                TaxPercentage = Convert.ToDecimal(Reg1.GetValue("TaxPercentage", 0));
+                StartupDeliveryCharge = Convert.ToDecimal(registryKey.GetValue("StartupDeliveryCharge", 0));
+                TaxPercentage = Convert.ToDecimal(registryKey.GetValue("TaxPercentage", 0));
                 // The ?? keeps a resource placeholder in place if the lookup yields null, so the text
                 // settings start from a value rather than null.
-                TaxNumber = (string)Reg1.GetValue("TaxNumber", RalviNia.Properties.Resources.YourTaxNumber) ?? RalviNia.Properties.Resources.YourTaxNumber;
-                TaxName = (string)Reg1.GetValue("TaxName", RalviNia.Properties.Resources.YourTaxName) ?? RalviNia.Properties.Resources.YourTaxName;
-                TaxChargeApply = Convert.ToBoolean(Reg1.GetValue("TaxChargeApply", false));
-                TaxSecondPercentage = Convert.ToDecimal(Reg1.GetValue("TaxSecondPercentage", 0));
-                TaxSecondName = (string)Reg1.GetValue("TaxSecondName", RalviNia.Properties.Resources.YourTaxName) ?? RalviNia.Properties.Resources.YourTaxName;
-                TaxSecondChargeApply = Convert.ToBoolean(Reg1.GetValue("TaxSecondChargeApply", false));
-                TaxSecondCompoundTax1 = Convert.ToBoolean(Reg1.GetValue("TaxSecondCompoundTax1", false));
-                BladeWidth = Convert.ToDouble(Reg1.GetValue("BladeWidth", 0));
+                TaxNumber = (string)registryKey.GetValue("TaxNumber", RalviNia.Properties.Resources.YourTaxNumber) ?? RalviNia.Properties.Resources.YourTaxNumber;
+                TaxName = (string)registryKey.GetValue("TaxName", RalviNia.Properties.Resources.YourTaxName) ?? RalviNia.Properties.Resources.YourTaxName;
+                TaxChargeApply = Convert.ToBoolean(registryKey.GetValue("TaxChargeApply", false));
+                TaxSecondPercentage = Convert.ToDecimal(registryKey.GetValue("TaxSecondPercentage", 0));
+                TaxSecondName = (string)registryKey.GetValue("TaxSecondName", RalviNia.Properties.Resources.YourTaxName) ?? RalviNia.Properties.Resources.YourTaxName;
+                TaxSecondChargeApply = Convert.ToBoolean(registryKey.GetValue("TaxSecondChargeApply", false));
+                TaxSecondCompoundTax1 = Convert.ToBoolean(registryKey.GetValue("TaxSecondCompoundTax1", false));
+                BladeWidth = Convert.ToDouble(registryKey.GetValue("BladeWidth", 0));
 
-                OptimizationRandomSeed = Convert.ToBoolean(Reg1.GetValue("OptimizationRandomSeed", false));
-                StartupJobCodeAutoIncrement = Convert.ToBoolean(Reg1.GetValue("StartupJobCodeAutoIncrement", false));
-                UserName = (string)Reg1.GetValue("UserName", RalviNia.Properties.Resources.YourName) ?? RalviNia.Properties.Resources.YourName;
-                UserEmailAddress = (string)Reg1.GetValue("UserEmailAddress", RalviNia.Properties.Resources.YourEmailAddress) ?? RalviNia.Properties.Resources.YourEmailAddress;
-                UserTitle = (string)Reg1.GetValue("UserTitle", RalviNia.Properties.Resources.YourTitle) ?? RalviNia.Properties.Resources.YourTitle;
-                CompanyName = (string)Reg1.GetValue("CompanyName", RalviNia.Properties.Resources.YourCompany) ?? RalviNia.Properties.Resources.YourCompany;
-                CompanyRegNumber = (string)Reg1.GetValue("CompanyRegNumber", RalviNia.Properties.Resources.YourCompanyNumber) ?? RalviNia.Properties.Resources.YourCompanyNumber;
-                CompanyPhone = (string)Reg1.GetValue("CompanyPhone", RalviNia.Properties.Resources.YourCompanyPhone) ?? RalviNia.Properties.Resources.YourCompanyPhone;
-                CompanyFax = (string)Reg1.GetValue("CompanyFax", RalviNia.Properties.Resources.YourCompanyFax) ?? RalviNia.Properties.Resources.YourCompanyFax;
-                CompanyEmail = (string)Reg1.GetValue("CompanyEmail", RalviNia.Properties.Resources.YourCompanyEmail) ?? RalviNia.Properties.Resources.YourCompanyEmail;
-                CompanyWebsite = (string)Reg1.GetValue("CompanyWebsite", RalviNia.Properties.Resources.YourCompanyWebsite) ?? RalviNia.Properties.Resources.YourCompanyWebsite;
-                CompanyAddressStreet1 = (string)Reg1.GetValue("CompanyAddressStreet1", RalviNia.Properties.Resources.YourCompanyAddress + " 1") ?? RalviNia.Properties.Resources.YourCompanyAddress + " 1";
-                CompanyAddressStreet2 = (string)Reg1.GetValue("CompanyAddressStreet2", RalviNia.Properties.Resources.YourCompanyAddress + " 2") ?? RalviNia.Properties.Resources.YourCompanyAddress + " 2";
-                CompanyAddressArea = (string)Reg1.GetValue("CompanyAddressArea", RalviNia.Properties.Resources.YourCompanyArea) ?? RalviNia.Properties.Resources.YourCompanyArea;
-                CompanyAddressProvince = (string)Reg1.GetValue("CompanyAddressProvince", RalviNia.Properties.Resources.YourCompanyProvince) ?? RalviNia.Properties.Resources.YourCompanyProvince;
-                CompanyAddressCountry = (string)Reg1.GetValue("CompanyAddressCountry", RalviNia.Properties.Resources.YourCompanyCountry) ?? RalviNia.Properties.Resources.YourCompanyCountry;
+                OptimizationRandomSeed = Convert.ToBoolean(registryKey.GetValue("OptimizationRandomSeed", false));
+                StartupJobCodeAutoIncrement = Convert.ToBoolean(registryKey.GetValue("StartupJobCodeAutoIncrement", false));
+                UserName = (string)registryKey.GetValue("UserName", RalviNia.Properties.Resources.YourName) ?? RalviNia.Properties.Resources.YourName;
+                UserEmailAddress = (string)registryKey.GetValue("UserEmailAddress", RalviNia.Properties.Resources.YourEmailAddress) ?? RalviNia.Properties.Resources.YourEmailAddress;
+                UserTitle = (string)registryKey.GetValue("UserTitle", RalviNia.Properties.Resources.YourTitle) ?? RalviNia.Properties.Resources.YourTitle;
+                CompanyName = (string)registryKey.GetValue("CompanyName", RalviNia.Properties.Resources.YourCompany) ?? RalviNia.Properties.Resources.YourCompany;
+                CompanyRegNumber = (string)registryKey.GetValue("CompanyRegNumber", RalviNia.Properties.Resources.YourCompanyNumber) ?? RalviNia.Properties.Resources.YourCompanyNumber;
+                CompanyPhone = (string)registryKey.GetValue("CompanyPhone", RalviNia.Properties.Resources.YourCompanyPhone) ?? RalviNia.Properties.Resources.YourCompanyPhone;
+                CompanyFax = (string)registryKey.GetValue("CompanyFax", RalviNia.Properties.Resources.YourCompanyFax) ?? RalviNia.Properties.Resources.YourCompanyFax;
+                CompanyEmail = (string)registryKey.GetValue("CompanyEmail", RalviNia.Properties.Resources.YourCompanyEmail) ?? RalviNia.Properties.Resources.YourCompanyEmail;
+                CompanyWebsite = (string)registryKey.GetValue("CompanyWebsite", RalviNia.Properties.Resources.YourCompanyWebsite) ?? RalviNia.Properties.Resources.YourCompanyWebsite;
+                CompanyAddressStreet1 = (string)registryKey.GetValue("CompanyAddressStreet1", RalviNia.Properties.Resources.YourCompanyAddress + " 1") ?? RalviNia.Properties.Resources.YourCompanyAddress + " 1";
+                CompanyAddressStreet2 = (string)registryKey.GetValue("CompanyAddressStreet2", RalviNia.Properties.Resources.YourCompanyAddress + " 2") ?? RalviNia.Properties.Resources.YourCompanyAddress + " 2";
+                CompanyAddressArea = (string)registryKey.GetValue("CompanyAddressArea", RalviNia.Properties.Resources.YourCompanyArea) ?? RalviNia.Properties.Resources.YourCompanyArea;
+                CompanyAddressProvince = (string)registryKey.GetValue("CompanyAddressProvince", RalviNia.Properties.Resources.YourCompanyProvince) ?? RalviNia.Properties.Resources.YourCompanyProvince;
+                CompanyAddressCountry = (string)registryKey.GetValue("CompanyAddressCountry", RalviNia.Properties.Resources.YourCompanyCountry) ?? RalviNia.Properties.Resources.YourCompanyCountry;
             
                 // The delivery and client fields default to empty text rather than a placeholder, so
                 // new jobs start with these blank.
-                StartupDeliveryAddress1 = (string)Reg1.GetValue("StartupDeliveryAddress1", "") ?? "";
-                StartupDeliveryAddress2 = (string)Reg1.GetValue("StartupDeliveryAddress2", "") ?? "";
-                StartupDeliveryAreaCode = (string)Reg1.GetValue("StartupDeliveryAreaCode", "") ?? "";
-                StartupDeliveryAreaName = (string)Reg1.GetValue("StartupDeliveryAreaName", "") ?? "";
-                StartupDeliveryProvince = (string)Reg1.GetValue("StartupDeliveryProvince", "") ?? "";
-                StartupDeliveryCountry = (string)Reg1.GetValue("StartupDeliveryCountry", "") ?? "";
-                StartupDeliveryGPSCoord = (string)Reg1.GetValue("StartupDeliveryGPSCoord", "") ?? "";
+                StartupDeliveryAddress1 = (string)registryKey.GetValue("StartupDeliveryAddress1", "") ?? "";
+                StartupDeliveryAddress2 = (string)registryKey.GetValue("StartupDeliveryAddress2", "") ?? "";
+                StartupDeliveryAreaCode = (string)registryKey.GetValue("StartupDeliveryAreaCode", "") ?? "";
+                StartupDeliveryAreaName = (string)registryKey.GetValue("StartupDeliveryAreaName", "") ?? "";
+                StartupDeliveryProvince = (string)registryKey.GetValue("StartupDeliveryProvince", "") ?? "";
+                StartupDeliveryCountry = (string)registryKey.GetValue("StartupDeliveryCountry", "") ?? "";
+                StartupDeliveryGPSCoord = (string)registryKey.GetValue("StartupDeliveryGPSCoord", "") ?? "";
 
-                StartupJobCodePrefix = (string)Reg1.GetValue("StartupJobCodePrefix", "") ?? "";
-                StartupJobCodeSuffix = (string)Reg1.GetValue("StartupJobCodeSuffix", "") ?? "";
-                StartupJobReference = (string)Reg1.GetValue("StartupJobReference", "") ?? "";
-                StartupClientAddress = (string)Reg1.GetValue("StartupClientAddress", "") ?? "";
-                StartupClientName = (string)Reg1.GetValue("StartupClientName", "") ?? "";
-                StartupClientCell = (string)Reg1.GetValue("StartupClientCell", "") ?? "";
-                StartupClientPhone = (string)Reg1.GetValue("StartupClientPhone", "") ?? "";
-                StartupClientFax = (string)Reg1.GetValue("StartupClientFax", "") ?? "";
-                StartupClientEmail = (string)Reg1.GetValue("StartupClientEmail", "") ?? "";
+                StartupJobCodePrefix = (string)registryKey.GetValue("StartupJobCodePrefix", "") ?? "";
+                StartupJobCodeSuffix = (string)registryKey.GetValue("StartupJobCodeSuffix", "") ?? "";
+                StartupJobReference = (string)registryKey.GetValue("StartupJobReference", "") ?? "";
+                StartupClientAddress = (string)registryKey.GetValue("StartupClientAddress", "") ?? "";
+                StartupClientName = (string)registryKey.GetValue("StartupClientName", "") ?? "";
+                StartupClientCell = (string)registryKey.GetValue("StartupClientCell", "") ?? "";
+                StartupClientPhone = (string)registryKey.GetValue("StartupClientPhone", "") ?? "";
+                StartupClientFax = (string)registryKey.GetValue("StartupClientFax", "") ?? "";
+                StartupClientEmail = (string)registryKey.GetValue("StartupClientEmail", "") ?? "";
 
-                StartupJobCodeCounter = Convert.ToInt64(Reg1.GetValue("StartupJobCodeCounter", 0));    
+                StartupJobCodeCounter = Convert.ToInt64(registryKey.GetValue("StartupJobCodeCounter", 0));    
 
                 // limitations            
-                MinPieceLength = Convert.ToDouble(Reg1.GetValue("MinPieceLength", 0)); // smallest length of a rectangular piece that can be produced
-                MinPieceWidth = Convert.ToDouble(Reg1.GetValue("MinPieceWidth", 0)); // smallest width of a rectangular piece that can be produced
+                MinPieceLength = Convert.ToDouble(registryKey.GetValue("MinPieceLength", 0)); // smallest length of a rectangular piece that can be produced
+                MinPieceWidth = Convert.ToDouble(registryKey.GetValue("MinPieceWidth", 0)); // smallest width of a rectangular piece that can be produced
 
-                LayoutViewOrientation = Convert.ToInt32(Reg1.GetValue("LayoutViewOrientation", 0));
+                LayoutViewOrientation = Convert.ToInt32(registryKey.GetValue("LayoutViewOrientation", 0));
 
                 // A missing label size defaults to 200 by 200 with no padding.
-                LabelHeight = Convert.ToInt32(Reg1.GetValue("LabelHeight", 200));
-                LabelWidth = Convert.ToInt32(Reg1.GetValue("LabelWidth", 200));
-                LabelPaddingLeft = Convert.ToInt32(Reg1.GetValue("LabelPaddingLeft", 0));
-                LabelPaddingRight = Convert.ToInt32(Reg1.GetValue("LabelPaddingRight", 0));
-                LabelPaddingTop = Convert.ToInt32(Reg1.GetValue("LabelPaddingTop", 0));
-                LabelPaddingBottom = Convert.ToInt32(Reg1.GetValue("LabelPaddingBottom", 0));
+                LabelHeight = Convert.ToInt32(registryKey.GetValue("LabelHeight", 200));
+                LabelWidth = Convert.ToInt32(registryKey.GetValue("LabelWidth", 200));
+                LabelPaddingLeft = Convert.ToInt32(registryKey.GetValue("LabelPaddingLeft", 0));
+                LabelPaddingRight = Convert.ToInt32(registryKey.GetValue("LabelPaddingRight", 0));
+                LabelPaddingTop = Convert.ToInt32(registryKey.GetValue("LabelPaddingTop", 0));
+                LabelPaddingBottom = Convert.ToInt32(registryKey.GetValue("LabelPaddingBottom", 0));
             
                 // Screen drawing defaults to thicker lines and larger fonts (6 and 40) than print
                 // drawing below (1 and 16).
-                DrawingScreenLineThicknessSheet = Convert.ToInt32(Reg1.GetValue("DrawingScreenLineThicknessSheet", 6));
-                DrawingScreenLineThicknessPiece = Convert.ToInt32(Reg1.GetValue("DrawingScreenLineThicknessPiece", 6));
-                DrawingScreenLineThicknessEdging = Convert.ToInt32(Reg1.GetValue("DrawingScreenLineThicknessEdging", 6));
-                DrawingScreenFontSizeLabelPiece = Convert.ToInt32(Reg1.GetValue("DrawingScreenFontSizeLabelPiece", 40));
-                DrawingScreenFontSizeLabelSheetDimensionTop = Convert.ToInt32(Reg1.GetValue("DrawingScreenFontSizeLabelSheetDimensionTop", 40));
-                DrawingScreenFontSizeLabelSheetDimensionSide = Convert.ToInt32(Reg1.GetValue("DrawingScreenFontSizeLabelSheetDimensionSide", 40));
-                DrawingScreenFontSizeLabelPieceDimensionTop = Convert.ToInt32(Reg1.GetValue("DrawingScreenFontSizeLabelPieceDimensionTop", 40));
-                DrawingScreenFontSizeLabelPieceDimensionSide = Convert.ToInt32(Reg1.GetValue("DrawingScreenFontSizeLabelPieceDimensionSide", 40));
+                DrawingScreenLineThicknessSheet = Convert.ToInt32(registryKey.GetValue("DrawingScreenLineThicknessSheet", 6));
+                DrawingScreenLineThicknessPiece = Convert.ToInt32(registryKey.GetValue("DrawingScreenLineThicknessPiece", 6));
+                DrawingScreenLineThicknessEdging = Convert.ToInt32(registryKey.GetValue("DrawingScreenLineThicknessEdging", 6));
+                DrawingScreenFontSizeLabelPiece = Convert.ToInt32(registryKey.GetValue("DrawingScreenFontSizeLabelPiece", 40));
+                DrawingScreenFontSizeLabelSheetDimensionTop = Convert.ToInt32(registryKey.GetValue("DrawingScreenFontSizeLabelSheetDimensionTop", 40));
+                DrawingScreenFontSizeLabelSheetDimensionSide = Convert.ToInt32(registryKey.GetValue("DrawingScreenFontSizeLabelSheetDimensionSide", 40));
+                DrawingScreenFontSizeLabelPieceDimensionTop = Convert.ToInt32(registryKey.GetValue("DrawingScreenFontSizeLabelPieceDimensionTop", 40));
+                DrawingScreenFontSizeLabelPieceDimensionSide = Convert.ToInt32(registryKey.GetValue("DrawingScreenFontSizeLabelPieceDimensionSide", 40));
                 // Colours are kept as "#AARRGGBB" hex text and read back with ToString, so whatever
                 // text is stored is passed on unchecked.
-                DrawingScreenLineColourSheet = Reg1.GetValue("DrawingScreenLineColourSheet", "#FF000000").ToString();
-                DrawingScreenLineColourPiece = Reg1.GetValue("DrawingScreenLineColourPiece", "#FF000000").ToString();
-                DrawingScreenFillColourSheet = Reg1.GetValue("DrawingScreenFillColourSheet", "#FFD35301").ToString();
-                DrawingScreenFillColourPiece = Reg1.GetValue("DrawingScreenFillColourPiece", "#FF9BD351").ToString();
-                DrawingScreenFontColourLabelPiece = Reg1.GetValue("DrawingScreenFontColourLabelPiece", "#FF000000").ToString();
-                DrawingScreenFontColourLabelSheetDimensionTop = Reg1.GetValue("DrawingScreenFontColourLabelSheetDimensionTop", "#FF000000").ToString();
-                DrawingScreenFontColourLabelSheetDimensionSide = Reg1.GetValue("DrawingScreenFontColourLabelSheetDimensionSide", "#FF000000").ToString();
-                DrawingScreenFontColourLabelPieceDimensionTop = Reg1.GetValue("DrawingScreenFontColourLabelPieceDimensionTop", "#FF000000").ToString();
-                DrawingScreenFontColourLabelPieceDimensionSide = Reg1.GetValue("DrawingScreenFontColourLabelPieceDimensionSide", "#FF000000").ToString();
-                DrawingScreenPieceSymbolOption = Convert.ToInt32(Reg1.GetValue("DrawingScreenPieceSymbolOption", 0));
+                DrawingScreenLineColourSheet = registryKey.GetValue("DrawingScreenLineColourSheet", "#FF000000").ToString();
+                DrawingScreenLineColourPiece = registryKey.GetValue("DrawingScreenLineColourPiece", "#FF000000").ToString();
+                DrawingScreenFillColourSheet = registryKey.GetValue("DrawingScreenFillColourSheet", "#FFD35301").ToString();
+                DrawingScreenFillColourPiece = registryKey.GetValue("DrawingScreenFillColourPiece", "#FF9BD351").ToString();
+                DrawingScreenFontColourLabelPiece = registryKey.GetValue("DrawingScreenFontColourLabelPiece", "#FF000000").ToString();
+                DrawingScreenFontColourLabelSheetDimensionTop = registryKey.GetValue("DrawingScreenFontColourLabelSheetDimensionTop", "#FF000000").ToString();
+                DrawingScreenFontColourLabelSheetDimensionSide = registryKey.GetValue("DrawingScreenFontColourLabelSheetDimensionSide", "#FF000000").ToString();
+                DrawingScreenFontColourLabelPieceDimensionTop = registryKey.GetValue("DrawingScreenFontColourLabelPieceDimensionTop", "#FF000000").ToString();
+                DrawingScreenFontColourLabelPieceDimensionSide = registryKey.GetValue("DrawingScreenFontColourLabelPieceDimensionSide", "#FF000000").ToString();
+                DrawingScreenPieceSymbolOption = Convert.ToInt32(registryKey.GetValue("DrawingScreenPieceSymbolOption", 0));
             
-                DrawingPrintLineThicknessSheet = Convert.ToInt32(Reg1.GetValue("DrawingPrintLineThicknessSheet", 1));
-                DrawingPrintLineThicknessPiece = Convert.ToInt32(Reg1.GetValue("DrawingPrintLineThicknessPiece", 1));
-                DrawingPrintLineThicknessEdging = Convert.ToInt32(Reg1.GetValue("DrawingPrintLineThicknessEdging", 1));
-                DrawingPrintFontSizeLabelPiece = Convert.ToInt32(Reg1.GetValue("DrawingPrintFontSizeLabelPiece", 16));
-                DrawingPrintFontSizeLabelSheetDimensionTop = Convert.ToInt32(Reg1.GetValue("DrawingPrintFontSizeLabelSheetDimensionTop", 16));
-                DrawingPrintFontSizeLabelSheetDimensionSide = Convert.ToInt32(Reg1.GetValue("DrawingPrintFontSizeLabelSheetDimensionSide", 16));
-                DrawingPrintFontSizeLabelPieceDimensionTop = Convert.ToInt32(Reg1.GetValue("DrawingPrintFontSizeLabelPieceDimensionTop", 16));
-                DrawingPrintFontSizeLabelPieceDimensionSide = Convert.ToInt32(Reg1.GetValue("DrawingPrintFontSizeLabelPieceDimensionSide", 16));
-                DrawingPrintLineColourSheet = Reg1.GetValue("DrawingPrintLineColourSheet", "#FF000000").ToString();
-                DrawingPrintLineColourPiece = Reg1.GetValue("DrawingPrintLineColourPiece", "#FF000000").ToString();
-                DrawingPrintFillColourSheet = Reg1.GetValue("DrawingPrintFillColourSheet", "#FFFFFFFF").ToString();
-                DrawingPrintFillColourPiece = Reg1.GetValue("DrawingPrintFillColourPiece", "#FFFFFFFF").ToString();
-                DrawingPrintFontColourLabelPiece = Reg1.GetValue("DrawingPrintFontColourLabelPiece", "#FF000000").ToString();
-                DrawingPrintFontColourLabelSheetDimensionTop = Reg1.GetValue("DrawingPrintFontColourLabelSheetDimensionTop", "#FF000000").ToString();
-                DrawingPrintFontColourLabelSheetDimensionSide = Reg1.GetValue("DrawingPrintFontColourLabelSheetDimensionSide", "#FF000000").ToString();
-                DrawingPrintFontColourLabelPieceDimensionTop = Reg1.GetValue("DrawingPrintFontColourLabelPieceDimensionTop", "#FF000000").ToString();
-                DrawingPrintFontColourLabelPieceDimensionSide = Reg1.GetValue("DrawingPrintFontColourLabelPieceDimensionSide", "#FF000000").ToString();
-                DrawingPrintPieceSymbolOption = Convert.ToInt32(Reg1.GetValue("DrawingPrintPieceSymbolOption", 0));
+                DrawingPrintLineThicknessSheet = Convert.ToInt32(registryKey.GetValue("DrawingPrintLineThicknessSheet", 1));
+                DrawingPrintLineThicknessPiece = Convert.ToInt32(registryKey.GetValue("DrawingPrintLineThicknessPiece", 1));
+                DrawingPrintLineThicknessEdging = Convert.ToInt32(registryKey.GetValue("DrawingPrintLineThicknessEdging", 1));
+                DrawingPrintFontSizeLabelPiece = Convert.ToInt32(registryKey.GetValue("DrawingPrintFontSizeLabelPiece", 16));
+                DrawingPrintFontSizeLabelSheetDimensionTop = Convert.ToInt32(registryKey.GetValue("DrawingPrintFontSizeLabelSheetDimensionTop", 16));
+                DrawingPrintFontSizeLabelSheetDimensionSide = Convert.ToInt32(registryKey.GetValue("DrawingPrintFontSizeLabelSheetDimensionSide", 16));
+                DrawingPrintFontSizeLabelPieceDimensionTop = Convert.ToInt32(registryKey.GetValue("DrawingPrintFontSizeLabelPieceDimensionTop", 16));
+                DrawingPrintFontSizeLabelPieceDimensionSide = Convert.ToInt32(registryKey.GetValue("DrawingPrintFontSizeLabelPieceDimensionSide", 16));
+                DrawingPrintLineColourSheet = registryKey.GetValue("DrawingPrintLineColourSheet", "#FF000000").ToString();
+                DrawingPrintLineColourPiece = registryKey.GetValue("DrawingPrintLineColourPiece", "#FF000000").ToString();
+                DrawingPrintFillColourSheet = registryKey.GetValue("DrawingPrintFillColourSheet", "#FFFFFFFF").ToString();
+                DrawingPrintFillColourPiece = registryKey.GetValue("DrawingPrintFillColourPiece", "#FFFFFFFF").ToString();
+                DrawingPrintFontColourLabelPiece = registryKey.GetValue("DrawingPrintFontColourLabelPiece", "#FF000000").ToString();
+                DrawingPrintFontColourLabelSheetDimensionTop = registryKey.GetValue("DrawingPrintFontColourLabelSheetDimensionTop", "#FF000000").ToString();
+                DrawingPrintFontColourLabelSheetDimensionSide = registryKey.GetValue("DrawingPrintFontColourLabelSheetDimensionSide", "#FF000000").ToString();
+                DrawingPrintFontColourLabelPieceDimensionTop = registryKey.GetValue("DrawingPrintFontColourLabelPieceDimensionTop", "#FF000000").ToString();
+                DrawingPrintFontColourLabelPieceDimensionSide = registryKey.GetValue("DrawingPrintFontColourLabelPieceDimensionSide", "#FF000000").ToString();
+                DrawingPrintPieceSymbolOption = Convert.ToInt32(registryKey.GetValue("DrawingPrintPieceSymbolOption", 0));
             
-                PieceEdgingType = Convert.ToInt32(Reg1.GetValue("PieceEdgingType", 0));
-                PieceRotationType = Convert.ToInt32(Reg1.GetValue("PieceRotationType", 0));
-                OptimizationType = Convert.ToInt32(Reg1.GetValue("OptimizationType", 0));
-                WastageType = Convert.ToInt32(Reg1.GetValue("WastageType", 0));
-                OptimizationNoStages = Convert.ToInt32(Reg1.GetValue("OptimizationNoStages", 0));
+                PieceEdgingType = Convert.ToInt32(registryKey.GetValue("PieceEdgingType", 0));
+                PieceRotationType = Convert.ToInt32(registryKey.GetValue("PieceRotationType", 0));
+                OptimizationType = Convert.ToInt32(registryKey.GetValue("OptimizationType", 0));
+                WastageType = Convert.ToInt32(registryKey.GetValue("WastageType", 0));
+                OptimizationNoStages = Convert.ToInt32(registryKey.GetValue("OptimizationNoStages", 0));
             
                 // Folder defaults point at the user's Personal (Documents) folder, so the first open
                 // or save dialog starts there.
-                LastOpenSavePath = Convert.ToString(Reg1.GetValue("LastOpenSavePath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
-                LastOpenSaveFileName = Convert.ToString(Reg1.GetValue("LastOpenSaveFileName", ""));
+                LastOpenSavePath = Convert.ToString(registryKey.GetValue("LastOpenSavePath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
+                LastOpenSaveFileName = Convert.ToString(registryKey.GetValue("LastOpenSaveFileName", ""));
                 // Each import/export list has its own default file name, so piece, edging and sheet
                 // files do not overwrite one another by default.
-                LastPieceImportExportFileName = Convert.ToString(Reg1.GetValue("LastPieceImportExportFileName", "ProductList.txt"));
-                LastPieceImportExportPath = Convert.ToString(Reg1.GetValue("LastPieceImportExportPath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
-                LastEdgingImportExportPath = Convert.ToString(Reg1.GetValue("LastEdgingImportExportPath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
-                LastEdgingImportExportFileName = Convert.ToString(Reg1.GetValue("LastEdgingImportExportFileName", "EdgingList.txt"));
-                LastSheetImportExportPath = Convert.ToString(Reg1.GetValue("LastSheetImportExportPath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
-                LastSheetImportExportFileName = Convert.ToString(Reg1.GetValue("LastSheetImportExportFileName", "StockList.txt"));
+                LastPieceImportExportFileName = Convert.ToString(registryKey.GetValue("LastPieceImportExportFileName", "ProductList.txt"));
+                LastPieceImportExportPath = Convert.ToString(registryKey.GetValue("LastPieceImportExportPath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
+                LastEdgingImportExportPath = Convert.ToString(registryKey.GetValue("LastEdgingImportExportPath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
+                LastEdgingImportExportFileName = Convert.ToString(registryKey.GetValue("LastEdgingImportExportFileName", "EdgingList.txt"));
+                LastSheetImportExportPath = Convert.ToString(registryKey.GetValue("LastSheetImportExportPath", Environment.GetFolderPath(Environment.SpecialFolder.Personal)));
+                LastSheetImportExportFileName = Convert.ToString(registryKey.GetValue("LastSheetImportExportFileName", "StockList.txt"));
                 // The NotSet resource text marks a language, theme or measurement the user has not
                 // chosen yet.
-                Language = Convert.ToString(Reg1.GetValue("Language", RalviNia.Properties.Resources.NotSet));
-                Theme = Convert.ToString(Reg1.GetValue("Theme", RalviNia.Properties.Resources.NotSet));
-                Measurement = Convert.ToString(Reg1.GetValue("Measurement", RalviNia.Properties.Resources.NotSet));
+                Language = Convert.ToString(registryKey.GetValue("Language", RalviNia.Properties.Resources.NotSet));
+                Theme = Convert.ToString(registryKey.GetValue("Theme", RalviNia.Properties.Resources.NotSet));
+                Measurement = Convert.ToString(registryKey.GetValue("Measurement", RalviNia.Properties.Resources.NotSet));
             
                 // Any stored integer is cast to UnitTypes as it stands. A missing value gives the
                 // member whose value is 0.
-                int u = Convert.ToInt32(Reg1.GetValue("UnitType", Convert.ToInt32(0)));
-                UnitType = ((UnitTypes)(u));
+                UnitType = (UnitTypes)Convert.ToInt32(registryKey.GetValue("UnitType", 0));
 
                 // A missing value defaults to 1 rather than 0.
-                BaseDenominator = Convert.ToInt64(Reg1.GetValue("BaseDenominator", Convert.ToInt64(1)));
+                BaseDenominator = Convert.ToInt64(registryKey.GetValue("BaseDenominator", 1));
 
                 // RemoveEmptyEntries drops the empty piece left by the trailing '|' that SaveToDisk
                 // writes, and it also turns an empty string into an empty list.
-                string[] FileList = Convert.ToString(Reg1.GetValue("RecentFiles", "")).Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] fileList = Convert.ToString(registryKey.GetValue("RecentFiles", "")).Split(new Char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
                 // The collection is cleared in place rather than replaced, so anything bound to
                 // RecentFiles keeps the same instance and sees the change.
                 RecentFiles.Clear();
-                foreach (string file in FileList)
+                foreach (string file in fileList)
                 {
                     FileInfo fi = new FileInfo(file);
                     // Paths to files that no longer exist are left out. The next save then removes
@@ -2079,46 +2078,46 @@ namespace RalviNia
                     }
                 }
 
-                SheetTrimTop = Convert.ToDouble(Reg1.GetValue("SheetTrimTop", 0));
-                SheetTrimLeft = Convert.ToDouble(Reg1.GetValue("SheetTrimLeft", 0));
-                SheetTrimBottom = Convert.ToDouble(Reg1.GetValue("SheetTrimBottom", 0));
-                SheetTrimRight = Convert.ToDouble(Reg1.GetValue("SheetTrimRight", 0));
+                SheetTrimTop = Convert.ToDouble(registryKey.GetValue("SheetTrimTop", 0));
+                SheetTrimLeft = Convert.ToDouble(registryKey.GetValue("SheetTrimLeft", 0));
+                SheetTrimBottom = Convert.ToDouble(registryKey.GetValue("SheetTrimBottom", 0));
+                SheetTrimRight = Convert.ToDouble(registryKey.GetValue("SheetTrimRight", 0));
 
-                EdgingDisplayFormat = Convert.ToInt32(Reg1.GetValue("EdgingDisplayFormat", Convert.ToInt32(0)));
+                EdgingDisplayFormat = Convert.ToInt32(registryKey.GetValue("EdgingDisplayFormat", 0));
 
-                ResourceListViewUnitsColumnWidth = Convert.ToDouble(Reg1.GetValue("ResourceListViewUnitsColumnWidth", 120));
-                ResourceListViewLinePriceColumnWidth = Convert.ToDouble(Reg1.GetValue("ResourceListViewLinePriceColumnWidth", 120)); 
-                ResourceListViewResourceNameColumnWidth = Convert.ToDouble(Reg1.GetValue("ResourceListViewResourceNameColumnWidth", 120)); 
-                ResourceListViewUnitDescriptionColumnWidth = Convert.ToDouble(Reg1.GetValue("ResourceListViewUnitDescriptionColumnWidth", 120));
+                ResourceListViewUnitsColumnWidth = Convert.ToDouble(registryKey.GetValue("ResourceListViewUnitsColumnWidth", 120));
+                ResourceListViewLinePriceColumnWidth = Convert.ToDouble(registryKey.GetValue("ResourceListViewLinePriceColumnWidth", 120)); 
+                ResourceListViewResourceNameColumnWidth = Convert.ToDouble(registryKey.GetValue("ResourceListViewResourceNameColumnWidth", 120)); 
+                ResourceListViewUnitDescriptionColumnWidth = Convert.ToDouble(registryKey.GetValue("ResourceListViewUnitDescriptionColumnWidth", 120));
 
-                PieceListViewNameColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewNameColumnWidth", 120));
-                PieceListViewDimensionsColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewDimensionsColumnWidth", 100));
-                PieceListViewQuantityColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewQuantityColumnWidth", 100));
-                PieceListViewMaterialColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewMaterialColumnWidth", 120));
-                PieceListViewEdgingColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewEdgingColumnWidth", 120));
-                PieceListViewNotesColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewNotesColumnWidth", 150));
-                PieceListViewReportTagsColumnWidth = Convert.ToDouble(Reg1.GetValue("PieceListViewReportTagsColumnWidth", 150));
+                PieceListViewNameColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewNameColumnWidth", 120));
+                PieceListViewDimensionsColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewDimensionsColumnWidth", 100));
+                PieceListViewQuantityColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewQuantityColumnWidth", 100));
+                PieceListViewMaterialColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewMaterialColumnWidth", 120));
+                PieceListViewEdgingColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewEdgingColumnWidth", 120));
+                PieceListViewNotesColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewNotesColumnWidth", 150));
+                PieceListViewReportTagsColumnWidth = Convert.ToDouble(registryKey.GetValue("PieceListViewReportTagsColumnWidth", 150));
 
-                BatchPrintCurrentLayout = Convert.ToInt32(Reg1.GetValue("BatchPrintCurrentLayout", 0));
-                BatchPrintJobLayout = Convert.ToInt32(Reg1.GetValue("BatchPrintJobLayout", 0));
-                BatchPrintInputItemList = Convert.ToInt32(Reg1.GetValue("BatchPrintInputItemList", 0));
-                BatchPrintCuttingList = Convert.ToInt32(Reg1.GetValue("BatchPrintCuttingList", 0));
-                BatchPrintJobInvoice = Convert.ToInt32(Reg1.GetValue("BatchPrintJobInvoice", 0));
-                BatchPrintJobQuote = Convert.ToInt32(Reg1.GetValue("BatchPrintJobQuote", 0));
-                BatchPrintJobSummary = Convert.ToInt32(Reg1.GetValue("BatchPrintJobSummary", 0));
-                BatchPrintPieceLabelsPerSheet = Convert.ToInt32(Reg1.GetValue("BatchPrintPieceLabelsPerSheet", 0));
-                BatchPrintPieceLabelsPerSheetLayout2 = Convert.ToInt32(Reg1.GetValue("BatchPrintPieceLabelsPerSheetLayout2", 0));
-                BatchPrintPieceLabelsPerSheetVisualEdging = Convert.ToInt32(Reg1.GetValue("BatchPrintPieceLabelsPerSheetVisualEdging", 0));
+                BatchPrintCurrentLayout = Convert.ToInt32(registryKey.GetValue("BatchPrintCurrentLayout", 0));
+                BatchPrintJobLayout = Convert.ToInt32(registryKey.GetValue("BatchPrintJobLayout", 0));
+                BatchPrintInputItemList = Convert.ToInt32(registryKey.GetValue("BatchPrintInputItemList", 0));
+                BatchPrintCuttingList = Convert.ToInt32(registryKey.GetValue("BatchPrintCuttingList", 0));
+                BatchPrintJobInvoice = Convert.ToInt32(registryKey.GetValue("BatchPrintJobInvoice", 0));
+                BatchPrintJobQuote = Convert.ToInt32(registryKey.GetValue("BatchPrintJobQuote", 0));
+                BatchPrintJobSummary = Convert.ToInt32(registryKey.GetValue("BatchPrintJobSummary", 0));
+                BatchPrintPieceLabelsPerSheet = Convert.ToInt32(registryKey.GetValue("BatchPrintPieceLabelsPerSheet", 0));
+                BatchPrintPieceLabelsPerSheetLayout2 = Convert.ToInt32(registryKey.GetValue("BatchPrintPieceLabelsPerSheetLayout2", 0));
+                BatchPrintPieceLabelsPerSheetVisualEdging = Convert.ToInt32(registryKey.GetValue("BatchPrintPieceLabelsPerSheetVisualEdging", 0));
 
                 // The default 0 becomes the text "0" once converted, so LastPrintedReport and
                 // LastPrintedLabel start as "0" rather than empty.
-                LastPrintedReport = Convert.ToString(Reg1.GetValue("LastPrintedReport", 0));
-                LastPrintedLabel = Convert.ToString(Reg1.GetValue("LastPrintedLabel", 0));
+                LastPrintedReport = Convert.ToString(registryKey.GetValue("LastPrintedReport", 0));
+                LastPrintedLabel = Convert.ToString(registryKey.GetValue("LastPrintedLabel", 0));
             
                 // If nothing is stored, the running assembly's own version counts as the last checked
                 // version.
-                UpdateLastCheckedVersion = Convert.ToString(Reg1.GetValue("UpdateLastCheckedVersion", Assembly.GetExecutingAssembly().GetName().Version.ToString()));
-                UpdateURL = Convert.ToString(Reg1.GetValue("UpdateURL", "http://lorlalia.co.za/Website/updates.php"));
+                UpdateLastCheckedVersion = Convert.ToString(registryKey.GetValue("UpdateLastCheckedVersion", Assembly.GetExecutingAssembly().GetName().Version.ToString()));
+                UpdateURL = Convert.ToString(registryKey.GetValue("UpdateURL", "http://lorlalia.co.za/Website/updates.php"));
             }
         }
 
