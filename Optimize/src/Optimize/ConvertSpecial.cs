@@ -7,8 +7,6 @@ namespace Optimize
         // Convert a number to a 32 bit integer with two decimal places being preserved
         public static int ConvertDoubleToRoundedUpInt(double value)
         {
-            int intConvert = 0;
-
             // Round off to 2 decimal places
             value = Math.Round(value, 2);
 
@@ -16,9 +14,7 @@ namespace Optimize
             value = value * 100;
 
             // Convert to integer
-            intConvert = Convert.ToInt32(value);
-
-            return intConvert;
+            return Convert.ToInt32(value);
         }
 
         /// <summary>
@@ -26,12 +22,8 @@ namespace Optimize
         /// </summary>
         public static double ConvertRoundedUpIntToDouble(int value)
         {
-            double dblConvert = 0;
-
             // Shift the decimal point to the left by 2 places
-            dblConvert = value * 0.01;
-
-            return dblConvert;
+            return value * 0.01;
         }
     }
 }

@@ -129,7 +129,7 @@ namespace Optimize {
 		/// </summary>
 		public void ResetFloatingPoint() {
 			// Mask 0x000FFFFF applies every bit of _CW_DEFAULT.
-			int previous = ControlFp(_CW_DEFAULT, 0x000FFFFF);
+			ControlFp(_CW_DEFAULT, 0x000FFFFF);
 		}
 
 

@@ -30,7 +30,7 @@ namespace Optimize
             Position.Height = height;
             // The symbol option is read from the settings when the piece is built, so a later
             // change of the setting does not affect existing pieces.
-            _PieceSymbolOption = (int)RalviNia.Settings.DrawingPrintPieceSymbolOption;
+            _PieceSymbolOption = RalviNia.Settings.DrawingPrintPieceSymbolOption;
         }
 
         public OptimizedPiece (int left, int top, int right, int bottom, bool isRotated, OptimizedSheet parentSheet, InputPiece inputPiece)
@@ -42,7 +42,7 @@ namespace Optimize
             IsRotated = isRotated;
             ParentSheet = parentSheet;
             LinkedInputPiece = inputPiece;
-            _PieceSymbolOption = (int)RalviNia.Settings.DrawingPrintPieceSymbolOption;
+            _PieceSymbolOption = RalviNia.Settings.DrawingPrintPieceSymbolOption;
         }
 
         public OptimizedPiece(int left, int top, int right, int bottom, InputPiece inputPiece, bool isRotated, OptimizedSheet parentSheet)
@@ -56,7 +56,7 @@ namespace Optimize
             IsRotated = isRotated;
             ParentSheet = parentSheet;
             LinkedInputPiece = inputPiece;
-            _PieceSymbolOption = (int)RalviNia.Settings.DrawingPrintPieceSymbolOption;
+            _PieceSymbolOption = RalviNia.Settings.DrawingPrintPieceSymbolOption;
         }
 
         #endregion

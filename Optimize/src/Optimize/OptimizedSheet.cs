@@ -10,7 +10,7 @@ namespace Optimize {
 		public long _occurances;
 		public optPosition Position = new optPosition();
 		public List<OptimizedPiece> Pieces = new List<OptimizedPiece>();
-		public List<UnqiueDimensionPiece> UniqueDimensionPieces = new List<UnqiueDimensionPiece>();
+		public List<UniqueDimensionPiece> UniqueDimensionPieces = new List<UniqueDimensionPiece>();
 		public List<OptimizedPiece> UnusedSpaces = new List<OptimizedPiece>();
 		public List<Cut> Cuts = new List<Cut>();
 		public OptimizedSheet() {

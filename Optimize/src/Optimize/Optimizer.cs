@@ -86,8 +86,6 @@ namespace Optimize
 
             foreach (OptimizedSheet s in OptimizedSheets)
             {
-                PieceComparer p = new PieceComparer();
-
                 // Sheets with grain keep width and height apart, so a rotated size counts as a
                 // different piece; others match in either orientation.
                 if (s.HasGrain == true)
@@ -105,7 +103,7 @@ namespace Optimize
 
                 // Blank entry with zero size, so the first piece always starts a new group unless
                 // it has zero width and height.
-                UnqiueDimensionPiece prevPiece = new UnqiueDimensionPiece();
+                UniqueDimensionPiece prevPiece = new UniqueDimensionPiece();
 
                 foreach (OptimizedPiece piece in s.Pieces)
                 {
@@ -116,7 +114,7 @@ namespace Optimize
                         if ((prevPiece.Height != piece.Position.Height) || (prevPiece.Width != (piece.Position.Width)))
                         {
                             pieceName = (pieceName + 1);
-                            UnqiueDimensionPiece udp = new UnqiueDimensionPiece(piece);
+                            UniqueDimensionPiece udp = new UniqueDimensionPiece(piece);
                             s.UniqueDimensionPieces.Add(udp);
                             prevPiece = udp;
                         }
@@ -130,7 +128,7 @@ namespace Optimize
                         if ((prevPiece.LargerDimension != piece.Position.LargerDimension) || (prevPiece.SmallerDimension != (piece.Position.SmallerDimension)))
                         {
                             pieceName = (pieceName + 1);
-                            UnqiueDimensionPiece udp = new UnqiueDimensionPiece(piece);
+                            UniqueDimensionPiece udp = new UniqueDimensionPiece(piece);
                             s.UniqueDimensionPieces.Add(udp);
                             prevPiece = udp;
                         }
@@ -156,8 +154,6 @@ namespace Optimize
         /// </summary>
         private void CalculateUniqueLayouts()
         {
-            List<string> uniqueLayouts = new List<string>();
-
             this.OptimizedUniqueLayouts.Clear();
 
             // Descriptions are refreshed for every sheet before any comparison, so a match never
@@ -173,8 +169,6 @@ namespace Optimize
 
                 if (currentSheet == null)
                 {
-                    uniqueLayouts.Add(this.OptimizedSheets[i].LayoutDescription);
-
                     SheetTemplate st = new SheetTemplate();
                     st.LayoutDescription = this.OptimizedSheets[i].LayoutDescription;
                     // Template names are 1-based and follow the order in which new layouts are
@@ -301,7 +295,7 @@ namespace Optimize
                     totalArea = totalArea * 0.000001;
                 }                             
 
-                return totalArea; ;
+                return totalArea;
             }
         }
 

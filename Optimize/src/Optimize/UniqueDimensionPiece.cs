@@ -6,7 +6,7 @@ namespace Optimize
     /// Summary of one distinct piece size on a sheet, with how many pieces share it and the symbol
     /// they were given.
     /// </summary>
-    public class UnqiueDimensionPiece
+    public class UniqueDimensionPiece
     {
         private string _SymbolAlphabetic;
         private string _SymbolNumeric;
@@ -17,7 +17,7 @@ namespace Optimize
         /// <summary>
         /// Starts a count of one for the size of the given piece and copies its symbols.
         /// </summary>
-        public UnqiueDimensionPiece (OptimizedPiece piece)
+        public UniqueDimensionPiece (OptimizedPiece piece)
         {
             Width = piece.Position.Width;
             Height = piece.Position.Height;
@@ -26,7 +26,7 @@ namespace Optimize
             SymbolNumeric = piece.SymbolNumeric;
         }
 
-        public UnqiueDimensionPiece ()
+        public UniqueDimensionPiece ()
         {
         }
 
