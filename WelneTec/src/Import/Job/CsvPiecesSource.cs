@@ -95,11 +95,11 @@ namespace WelneTec.Import.Job
                     // value such as "1" throws.
                     piece.IncludeEdgingThickness = Convert.ToBoolean(parser[11]);
 
-                    piece.Note1 = Convert.ToString(parser[12]);
-                    piece.Note2 = Convert.ToString(parser[13]);
-                    piece.Note3 = Convert.ToString(parser[14]);
-                    piece.Note4 = Convert.ToString(parser[15]);
-                    piece.Group = Convert.ToString(parser[16]);
+                    piece.Note1 = parser[12];
+                    piece.Note2 = parser[13];
+                    piece.Note3 = parser[14];
+                    piece.Note4 = parser[15];
+                    piece.Group = parser[16];
                     piece.ReportTags = parser[17];
 
                     pieces.Add(piece);

@@ -37,9 +37,8 @@ namespace WelneTec.Import.Materials
             parser.Quote = '"';
             parser.Quoted = true;
             long fieldCount = parser.GetFieldCount();
-            // 0x11 is 17 columns. Any other count rejects the whole file before a single record is
-            // read.
-            if (fieldCount != 0x11L)
+            // Any count other than 17 columns rejects the whole file before a single record is read.
+            if (fieldCount != 17)
             {
                 throw new Exception(Resources.IncorrectNumberOfColumns + fieldCount + Resources.Found + "17" + Resources.Expected);
             }
@@ -67,13 +66,13 @@ namespace WelneTec.Import.Materials
                         PricePerMillimeter = Convert.ToDecimal(parser[7]),
                         Tax1Apply = Convert.ToBoolean(parser[8]),
                         Tax2Apply = Convert.ToBoolean(parser[9]),
-                        SupplierWebsite = Convert.ToString(parser[10]),
+                        SupplierWebsite = parser[10],
                         PriceMethod = (EdgingPricingMethod) Convert.ToInt32(parser[11]),
                         ThicknessDisplay = Convert.ToDouble(parser[12]),
                         MachiningChargeApply = Convert.ToBoolean(parser[13]),
                         MachiningChargePerMillimeter = Convert.ToDecimal(parser[14])
                     };
-                    if (fieldCount == 0x11L)
+                    if (fieldCount == 17)
                     {
                         item.ReportTags = parser[15];
                     }

@@ -86,7 +86,7 @@ namespace WelneTec.Import.Materials
                         
                         material.Tax1Apply = System.Convert.ToBoolean(csv[9]);
                         material.Tax2Apply = System.Convert.ToBoolean(csv[10]);
-                        material.SupplierWebsite = System.Convert.ToString(csv[11]);
+                        material.SupplierWebsite = csv[11];
                         material.PriceMethod = (LorlaLia.Enums.SheetPricingMethod)System.Convert.ToInt32(csv[12]);
 
                         material.ReportTags = csv[13];

@@ -43,9 +43,9 @@ namespace WelneTec.Repositories.Materials
         {
             // A missing file is treated as an empty catalogue rather than an error, so a first run
             // starts with no materials.
-            var temp = new FileInfo(_FilePath);
+            var file = new FileInfo(_FilePath);
 
-            if (temp.Exists == false) return new List<ISheetMaterial>();
+            if (file.Exists == false) return new List<ISheetMaterial>();
 
             var doc = XDocument.Load(_FilePath);
 
