@@ -54,9 +54,7 @@ namespace WelneTec.Repositories.Job
                                  JobDateRequired = (DateTime?)c.Element("job_DateRequired") ?? DateTime.MinValue,
                                  JobNotes = (string)c.Element("job_Notes") ?? "",
                                  JobReference = (string)c.Element("job_Reference") ?? "",
-                                 SheetMat = (string)c.Element("SheetMat2") ?? "",
-                                 EdgingMatA = (string)c.Element("EdgingMat2A") ?? "",
-                                 EdgingMatB = (string)c.Element("EdgingMat2B") ?? ""
+                                 SheetMat = (string)c.Element("SheetMat2") ?? ""
                              };
 
             // If several LorlaLiaData elements exist, each one overwrites the job fields, so the
